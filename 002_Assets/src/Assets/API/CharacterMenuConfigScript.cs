@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CharacterMenuConfigScript : MonoBehaviour {
+	public CharacterMenuConfig config;
+	public BuyableCellConfig skinCellConfig;
+	public BuyableCellConfig outfitCellConfig;
+	public BuyableCellConfig accessoryCellConfig;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[System.Serializable]
+public class HelpMenuConfigScript : MonoBehaviour {
+	public HelpMenuConfig config;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[System.Serializable]
+public class HighscoreMenuConfigScript : MonoBehaviour {
+	public HighscoreMenuConfig config;
+}

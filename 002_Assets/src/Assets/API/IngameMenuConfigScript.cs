@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[System.Serializable]
+public class IngameMenuConfigScript : MonoBehaviour {
+	public IngameMenuConfig config;
+}

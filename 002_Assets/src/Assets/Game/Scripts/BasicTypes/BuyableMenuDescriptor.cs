@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[Editor]
+public class BuyableMenuDescriptor {
+	public string     name;
+	public Texture2D  menuTexture;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ItemBuyPopupConfigScript : MonoBehaviour
+{
+    public ItemBuyPopupConfig config;
+
+    public void Main()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MissionMenuConfigScript : MonoBehaviour
+{
+    public MissionSetupConfig config;
+
+    public void Main()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StoryMenuConfigScript : MonoBehaviour
+{
+    public StoryMenuConfig config;
+
+    public void Main()
+    {
+    }
+}

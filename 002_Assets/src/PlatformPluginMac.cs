@@ -1,0 +1,20 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class PlatformPluginMac : PlatformPlugin {
+	public override void UploadScore(String level, int difficulty, int score) {}
+
+	public override void UnlockAchievement(eAchievement achievement) {}
+
+	public override int GetStatInt(eStat stat) {
+		int retVal = 0;
+		return retVal;
+	}
+
+	public override void SetStatInt(eStat stat, int value) {}
+
+	public override void StoreStats() {}
+
+	public override void CrashAndBurn(String msg) {}
+}

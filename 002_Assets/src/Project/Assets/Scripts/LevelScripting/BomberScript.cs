@@ -1,0 +1,49 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BomberScript : MonoBehaviour
+{
+	public float bombRadius = 20.0f;
+	public int bombDamage = 1000;
+	private int killCount = 0;
+
+	public void Start()
+	{
+		AnimationEvent animEvent = null;
+		var fps = (107/30f); // bomber.maya -> 107 frames / 30 fps
+
+		foreach (var delta in new[]{fps-0.1f, fps-0.05f, fps})
+		{
+			animEvent = new AnimationEvent();
+			animEvent.time = delta;
+			animEvent.functionName = "DropBomb";
+			animation.clip.AddEvent(animEvent);
+		}
+		animEvent = new AnimationEvent();
+		animEvent.time = animation.clip.length;
+		animEvent.functionName = "Vanish";
+		animation.clip.AddEvent(animEvent);
+	}
+
+	public int GetKillCount()
+	{
+		return this.killCount;
+	}
+
+	public void DropBomb()
+	{
+		var hit = new RaycastHit();
+		if (Physics.Raycast(transform.position, new Vector3(0,-1,0), out hit))
+		{
+			FLSystem.GetInstance().SpawnAirraidExplosion(hit.point, Quaternion.identity);
+			killCount += FLSystem.ApplySplashDamage(hit.point, bombRadius, bombDamage, 5, FLSystem.DMG_SPLASH_RADIO);
+			Persistent.GetPlatform().EvaluateBomberScript(this);
+		}
+	}
+
+	public void Vanish()
+	{
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TextureuvAnim : MonoBehaviour
+{
+	public float scrollSpeed = 0.5f;
+	public bool u = false;
+	public bool v = false;
+
+	public void Update()
+	{
+		var truthy = true;
+		var offset = Time.time * scrollSpeed % 1;
+
+		if (u == truthy && v == truthy)
+			renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, offset));
+		else if (u == truthy)
+			renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, 0));
+		else if (v == truthy)
+			renderer.material.SetTextureOffset("_MainTex", new Vector2(0, offset));
+	}
+}
