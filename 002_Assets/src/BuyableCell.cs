@@ -15,6 +15,35 @@ public class BuyableCell : EquippableCell {
 	private BuyableDefinition buyableDef;
 	private BuyableUserData buyableUserData;
 
+	public BuyableCell(BuyableMenuDescriptor desc, BuyableDefinition def, BuyableUserData userData) : this(desc, def, userData, new CellEquippedTexturesConfig()) {
+	}
+
+	// The subclasses set baseConfig only after this constructor, so take their static config (set by the menu before it builds cells).
+	private BuyableCell(BuyableMenuDescriptor desc, BuyableDefinition def, BuyableUserData userData, CellEquippedTexturesConfig equippedTextures) : base((def != null) ? def.GetName() : HorizontalRow.EMPTY_CELL_NAME, (desc != null) ? desc.menuTexture : null, string.Empty, new GUIStyle(), null, equippedTextures) {
+		BuyableCellConfig config = (this is WeaponBuyItem) ? WeaponBuyItem.config : (this is SkinBuyItem) ? SkinBuyItem.config : (this is OutfitBuyItem) ? OutfitBuyItem.config : AccessoryBuyItem.config;
+		buttonStyle = config.cellButtonStyle;
+		equippedTextures.equippedDefaultTex = config.equippedDefaultTex;
+		equippedTextures.equippedSelectedTex = config.equippedSelectedTex;
+		equippedTextures.equippedHoverTex = config.equippedHoverTex;
+		equippedTextures.nonEquippedDefaultTex = config.nonEquippedDefaultTex;
+		equippedTextures.nonEquippedSelectedTex = config.nonEquippedSelectedTex;
+		equippedTextures.nonEquippedHoverTex = config.nonEquippedHoverTex;
+		buyableMenuDesc = desc;
+		buyableDef = def;
+		buyableUserData = userData;
+		UserData ud = UserData.GetInstance();
+		if (def != null) {
+			level = def.GetLevel();
+			hollow_points = def.hollow_points;
+			purchaseCost = def.GetPurchaseCost();
+			available = ud.GetLevel() >= level;
+			buyable = (ud.GetBloodMoney() >= purchaseCost) && (ud.hollow_points >= hollow_points);
+		};
+		collected = (userData != null) && userData.collected;
+		// WeaponBuyItem refreshes its user data's equipped flag only after this constructor.
+		equipped = (userData is WeaponUserData) ? ud.IsEquipped(userData.name) : ((userData != null) && userData.equipped);
+	}
+
 	public bool IsAvailable() {
 		return available;
 	}

@@ -87,8 +87,8 @@ public class HorizontalPicker {
 		return options[currentOptionIndex].enabled;
 	}
 
-	public void SetPickedOptionCallback(ICallable pickedOptionCallback) {
-		this.pickedOptionCallback = pickedOptionCallback;
+	public void SetPickedOptionCallback(object pickedOptionCallback) {
+		this.pickedOptionCallback = (ICallable)Boo.Lang.Runtime.RuntimeServices.Coerce(pickedOptionCallback, typeof(ICallable));
 	}
 
 	public string GetValue() {

@@ -33,12 +33,12 @@ public class HorizontalRow {
 		};
 	}
 
-	public void SetClickedCallback(ICallable clickedCallback) {
-		this.clickedCallback = clickedCallback;
+	public void SetClickedCallback(object clickedCallback) {
+		this.clickedCallback = (ICallable)Boo.Lang.Runtime.RuntimeServices.Coerce(clickedCallback, typeof(ICallable));
 	}
 
-	public void SetSelectedCallback(ICallable selectedCallback) {
-		this.selectedCallback = selectedCallback;
+	public void SetSelectedCallback(object selectedCallback) {
+		this.selectedCallback = (ICallable)Boo.Lang.Runtime.RuntimeServices.Coerce(selectedCallback, typeof(ICallable));
 	}
 
 	public int GetScrollPosition() {

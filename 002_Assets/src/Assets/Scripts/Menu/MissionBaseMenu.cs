@@ -224,4 +224,5 @@ public class MissionBaseMenu : MonoBehaviour {
             Sounds.PlayerPlay(MenuSounds.instance.mouseOver);
         }
     }
+    public virtual void Main() {}
 }

@@ -84,7 +84,7 @@ public class ExplodingEggScript : MonoBehaviour
 		{
 			Destroy(gameObject);
 			this.SpawnEggSplosion(transform.position, transform.rotation);
-			FLSystem.ApplySplashDamage(transform.position, explosionRadius, playerSplashDamage[Persistent.difficulty], enemySplashDamage[Persistent.difficulty], FLSystem.DMG_SPLASH_EGG);
+			FLSystem.ApplySplashDamage(transform.position, explosionRadius, playerSplashDamage[(int)Persistent.difficulty], enemySplashDamage[(int)Persistent.difficulty], FLSystem.DMG_SPLASH_EGG);
 		}
 	}
 

@@ -29,8 +29,8 @@ public class RocketScript : MonoBehaviour
 		
 		Destroy(gameObject);
 		FLSystem.GetInstance().SpawnRPGExplosion(transform.position, transform.rotation);
-		var weaponPlayerSplashDamage = GameplaySettings.GetWeaponDef("RPG", GameplaySettings.WD_PLAYER).GetSplashDamage()[Persistent.difficulty];
-		var weaponEnemySplashDamage =  GameplaySettings.GetWeaponDef("RPG", GameplaySettings.WD_ENEMY).GetSplashDamage()[Persistent.difficulty];
+		var weaponPlayerSplashDamage = GameplaySettings.GetWeaponDef("RPG", GameplaySettings.WD_PLAYER).GetSplashDamage()[(int)Persistent.difficulty];
+		var weaponEnemySplashDamage =  GameplaySettings.GetWeaponDef("RPG", GameplaySettings.WD_ENEMY).GetSplashDamage()[(int)Persistent.difficulty];
 		killCount = FLSystem.ApplySplashDamage(transform.position, explosionRadius, weaponPlayerSplashDamage, weaponEnemySplashDamage, FLSystem.DMG_SPLASH_RPG);
 
 		Persistent.GetPlatform().EvaluateRocketScript(this);

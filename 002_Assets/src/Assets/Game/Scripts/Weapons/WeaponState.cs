@@ -1,0 +1,10 @@
+public enum WeaponState {
+	NOCHANGE,
+	IDLE,
+	SHOOT,
+	SHOOTLEFT,
+	RELOAD,
+	EMPTY,
+	START,
+	STOP
+}

@@ -1,0 +1,11 @@
+public enum MenuState {
+	Intro,
+	MainMenu,
+	Mission,
+	Character,
+	Weapons,
+	Highscore,
+	Help,
+	Options,
+	Story
+}

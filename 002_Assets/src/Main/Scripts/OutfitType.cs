@@ -1,0 +1,6 @@
+public enum OutfitType {
+	SKIN,
+	OUTFIT,
+	HELMET,
+	ACCESSORY
+}

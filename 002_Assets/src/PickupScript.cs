@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+// On a pickup (tag Pickup, with a collider): the player takes it on contact (ThirdPersonController.OnControllerColliderHit).
+[Serializable]
+public class PickupScript : MonoBehaviour {
+	public PickupType pickupType;
+
+	private AmmoTuple[] ammoPayload = new AmmoTuple[0];	// Ammo: set by the tent that drops it
+
+	public AmmoTuple[] GetAmmoPayload() {
+		return ammoPayload;
+	}
+
+	public void SetAmmoPayload(AmmoTuple[] payload) {
+		ammoPayload = payload;
+	}
+}

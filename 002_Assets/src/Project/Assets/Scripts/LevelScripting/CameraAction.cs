@@ -1,0 +1,7 @@
+public enum CameraAction {
+	LookAtTarget,
+	MoveToTarget,
+	Translate,
+	Rotate,
+	MoveToTransformVector
+}

@@ -1,0 +1,6 @@
+public enum WeaponBuyPopupType {
+	BuyWeaponAvailable,
+	BuyWeaponNotAvailableMoney,
+	BuyWeaponNotAvailableHollowPoints,
+	BuyAmmo
+}

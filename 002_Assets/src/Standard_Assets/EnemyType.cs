@@ -1,0 +1,5 @@
+public enum EnemyType {
+	AK47,
+	RPG,
+	Exploder
+}

@@ -1,0 +1,6 @@
+public enum GameMode {
+	WAVES,
+	ENDLESS,
+	TRIGGERS,
+	CHICKENS
+}

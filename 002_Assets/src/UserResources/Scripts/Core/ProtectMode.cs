@@ -1,0 +1,5 @@
+public enum ProtectMode {
+	NONE,
+	CIVILIANS,
+	TIMED_COUNTER
+}

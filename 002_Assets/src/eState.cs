@@ -1,0 +1,5 @@
+public enum eState {
+	QUICKGUESS,
+	SAFEGUESS,
+	OVERRIDE
+}

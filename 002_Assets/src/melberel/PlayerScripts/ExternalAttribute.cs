@@ -1,0 +1,5 @@
+using System;
+
+// The game's own marker on ThirdPersonController; it carries nothing.
+public class ExternalAttribute : Attribute {
+}

@@ -1,0 +1,4 @@
+public enum ChickenLevelState {
+	KILL_ALL_CHICKENS,
+	KILL_BOSS
+}

@@ -1,0 +1,130 @@
+// The scenes and prefabs, built in code as the Unity editor would have laid them out; art is blank placeholders (Art).
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Headless;
+
+public static partial class Scenes
+{
+	static GameObject persistentPrefab;
+
+	// Points the engine at the data folder and the prefs file and registers every scene.
+	public static void Setup(string dataPath, string prefsPath)
+	{
+		Application.dataPath = dataPath;
+		PlayerPrefs.FilePath = prefsPath;
+		Engine.RegisterScene("Preloader", Preloader);
+		Engine.RegisterScene("Panic", Panic);
+	}
+
+	public static GameObject Obj(string name, Transform parent = null, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		if (parent) go.transform.parent = parent;
+		return go;
+	}
+
+	public static T Add<T>(GameObject go) where T : Component
+	{
+		return Art.Fill((T) go.AddComponent(typeof(T)));
+	}
+
+	static void MainCamera()
+	{
+		GameObject cam = Obj("Main Camera", null, typeof(Camera), typeof(AudioSource), typeof(AudioListener));
+		cam.tag = "MainCamera";
+	}
+
+	static void Preloader()
+	{
+		MainCamera();
+		Add<PreloaderScript>(Obj("Preloader"));
+	}
+
+	static void Panic()
+	{
+		MainCamera();
+		Add<PanicScript>(Obj("Panic")).persistentPrefab = PersistentPrefab();
+	}
+
+	// The hub's prefab: Persistent with the network client, platform, music, menu configs and sound banks on one object.
+	public static GameObject PersistentPrefab()
+	{
+		if (persistentPrefab) return persistentPrefab;
+		GameObject go = new GameObject("Persistent");
+
+		NetworkClientSteam nwc = Add<NetworkClientSteam>(go);
+		string settings = Path.Combine(Application.dataPath, "settings.txt");
+		if (File.Exists(settings))
+		{
+			nwc.settingsData = new TextAsset();
+			nwc.settingsData.text = File.ReadAllText(settings);
+		}
+		MissionDescriptors missions = Add<MissionDescriptors>(go);
+		Missions(missions);
+		Add<PlatformMac>(go).missionDescriptors = missions;
+		Add<PlatformPluginMac>(go);
+
+		Add<AudioSource>(go);
+		Add<AudioSource>(go);
+		MusicScript music = Add<MusicScript>(go);
+		string[] tracks = { "Title", "Danger", "Messy", "Attack", "Win", "Lose", "Xmas" };
+		music.tryme = new MusicDesc[tracks.Length];
+		for (int i = 0; i < tracks.Length; i++)
+		{
+			music.tryme[i] = new MusicDesc();
+			music.tryme[i].name = tracks[i];
+			music.tryme[i].clips = new AudioClip[] { Art.Clip(tracks[i], 60) };
+			music.tryme[i].indices = new int[] { 0 };
+		}
+
+		Add<MissionBaseMenuConfig>(go);
+		Add<MenuSounds>(go);
+		Add<ScoreSounds>(go);
+		Add<GameSounds>(go);
+
+		Persistent persistent = (Persistent) go.AddComponent(typeof(Persistent));
+		persistent.menuConfig = Add<MenuConfig>(go);
+		persistent.popupConfig = Add<PopupConfig>(go);
+		persistent.modelOutfitDescriptors = Add<ModelOutfitDescriptors>(go);
+		Outfits(persistent.modelOutfitDescriptors);
+		persistent.languageDescs = Add<LanguageDescs>(go);
+		persistent.languageDescs.languageDescriptors = new LanguageDescriptor[] { Language("English", "EN"), Language("Deutsch", "DE") };
+		Art.Fill(persistent);
+
+		persistentPrefab = Engine.MakePrefab(go);
+		return persistentPrefab;
+	}
+
+	static LanguageDescriptor Language(string name, string iso)
+	{
+		LanguageDescriptor l = new LanguageDescriptor();
+		l.language = name;
+		l.isoLanguageName = iso;
+		l.menuTexture = Art.Tex("flag-" + iso);
+		return l;
+	}
+
+	// The missions the menu offers; their scenes come with the mission scenes.
+	static void Missions(MissionDescriptors m)
+	{
+		m.missionDescriptors = new MissionDescriptor[0];
+		m.threatLevelOptions = new TextPickerOption[4];
+		for (int i = 0; i < 4; i++)
+		{
+			m.threatLevelOptions[i] = new TextPickerOption();
+			m.threatLevelOptions[i].@string = ((Difficulty) i).ToString();
+			m.threatLevelOptions[i].stringTranslationPrefix = "MENU_MISSION_SETUP_THREAT_LEVEL_";
+		}
+		m.durationOptions = new TextPickerOption[0];
+	}
+
+	// The outfit models that match settings.txt's outfit definitions.
+	static void Outfits(ModelOutfitDescriptors d)
+	{
+		d.skins = new ModelOutfitSkin[0];
+		d.outfits = new ModelOutfitOutfit[0];
+		d.helmets = new ModelOutfitHelmet[0];
+		d.accessories = new ModelOutfitAccessory[0];
+	}
+}
