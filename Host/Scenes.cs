@@ -15,6 +15,7 @@ public static partial class Scenes
 		PlayerPrefs.FilePath = prefsPath;
 		Engine.RegisterScene("Preloader", Preloader);
 		Engine.RegisterScene("Panic", Panic);
+		Engine.RegisterScene("Menu", Menu);
 	}
 
 	public static GameObject Obj(string name, Transform parent = null, params Type[] components)
@@ -75,7 +76,7 @@ public static partial class Scenes
 			music.tryme[i] = new MusicDesc();
 			music.tryme[i].name = tracks[i];
 			music.tryme[i].clips = new AudioClip[] { Art.Clip(tracks[i], 60) };
-			music.tryme[i].indices = new int[] { 0 };
+			music.tryme[i].indices = new int[] { 1, -1 };  // 1-based clip numbers; a negative one loops back
 		}
 
 		Add<MissionBaseMenuConfig>(go);
@@ -119,12 +120,33 @@ public static partial class Scenes
 		m.durationOptions = new TextPickerOption[0];
 	}
 
-	// The outfit models that match settings.txt's outfit definitions.
+	// The outfit models that match settings.txt's outfit definitions (and the strap some accessories need).
 	static void Outfits(ModelOutfitDescriptors d)
 	{
-		d.skins = new ModelOutfitSkin[0];
-		d.outfits = new ModelOutfitOutfit[0];
-		d.helmets = new ModelOutfitHelmet[0];
-		d.accessories = new ModelOutfitAccessory[0];
+		d.skins = Models<ModelOutfitSkin>(OutfitNames[0], OutfitType.SKIN);
+		d.outfits = Models<ModelOutfitOutfit>(OutfitNames[1], OutfitType.OUTFIT);
+		d.helmets = Models<ModelOutfitHelmet>(OutfitNames[2], OutfitType.HELMET);
+		string[] accessories = new string[OutfitNames[3].Length + 1];
+		OutfitNames[3].CopyTo(accessories, 0);
+		accessories[accessories.Length - 1] = "STRAP";
+		d.accessories = Models<ModelOutfitAccessory>(accessories, OutfitType.ACCESSORY);
+		foreach (ModelOutfitAccessory a in d.accessories)
+		{
+			a.gameObject = Engine.MakePrefab(new GameObject(a.name, typeof(MeshRenderer)));
+			a.attachPoint = a.name == "HEADSET" ? AccessoryAttachPoint.HEAD : AccessoryAttachPoint.HELMET;
+			a.needsStrap = a.name == "NIGHTVISION";
+		}
+	}
+
+	static T[] Models<T>(string[] names, OutfitType type) where T : ModelOutfit, new()
+	{
+		T[] models = new T[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			models[i] = Art.Fill(new T());
+			models[i].name = names[i];
+			models[i].type = type;
+		}
+		return models;
 	}
 }
