@@ -106,18 +106,46 @@ public static partial class Scenes
 		return l;
 	}
 
-	// The missions the menu offers; their scenes come with the mission scenes.
+	// The missions the menu offers, in campaign order: name (the leaderboard key and gameID), scene, endless, duration choice.
+	public static readonly string[] MissionNames = { "TOWNHALL", "BUS", "CHICKENS", "XMASSACRE" };
+	static readonly string[] MissionScenes = { "Townhall", "Bus", "Chickens", "Xmassacre" };
+
 	static void Missions(MissionDescriptors m)
 	{
-		m.missionDescriptors = new MissionDescriptor[0];
+		m.missionDescriptors = new MissionDescriptor[MissionNames.Length];
+		for (int i = 0; i < MissionNames.Length; i++)
+		{
+			MissionDescriptor d = Art.Fill(new MissionDescriptor());
+			d.name = MissionNames[i];
+			d.gameSceneName = MissionScenes[i];
+			d.order = i + 1;
+			d.menuDescription = "MISSION_" + d.name + "_DESCRIPTION";
+			d.menuStoryDescriptions = new string[] { "MISSION_" + d.name + "_STORY_1", "MISSION_" + d.name + "_STORY_2" };
+			d.menuStoryTextures = new Texture2D[] { Art.Tex(d.name + "-story-1"), Art.Tex(d.name + "-story-2") };
+			d.supportsEndless = d.name == "TOWNHALL";
+			d.canChooseDuration = d.name == "TOWNHALL" || d.name == "XMASSACRE";
+			m.missionDescriptors[i] = d;
+		}
+		m.lastCampaignMission = 2;
 		m.threatLevelOptions = new TextPickerOption[4];
 		for (int i = 0; i < 4; i++)
-		{
-			m.threatLevelOptions[i] = new TextPickerOption();
-			m.threatLevelOptions[i].@string = ((Difficulty) i).ToString();
-			m.threatLevelOptions[i].stringTranslationPrefix = "MENU_MISSION_SETUP_THREAT_LEVEL_";
-		}
-		m.durationOptions = new TextPickerOption[0];
+			m.threatLevelOptions[i] = Option(((Difficulty) i).ToString(), "MENU_MISSION_SETUP_THREAT_LEVEL_", "");
+		string[] minutes = { "1", "5", "10", "20", MissionSetupMenu.DURATION_ENDLESS };
+		m.durationOptions = new TextPickerOption[minutes.Length];
+		for (int i = 0; i < minutes.Length; i++)
+			m.durationOptions[i] = i < minutes.Length - 1 ? Option(minutes[i], "", "MINUTES") : Option(minutes[i], "MENU_MISSION_SETUP_DURATION_", "");
+		m.defaultSelectedDurationOption = 2;
+	}
+
+	static TextPickerOption Option(string value, string prefix, string postfix)
+	{
+		TextPickerOption o = new TextPickerOption();
+		o.@string = value;
+		o.stringTranslationPrefix = prefix;
+		o.postfix = postfix;
+		o.postFixTranslationPrefix = postfix.Length > 0 ? "MENU_MISSION_SETUP_" : "";
+		o.color = Color.white;
+		return o;
 	}
 
 	// The outfit models that match settings.txt's outfit definitions (and the strap some accessories need).

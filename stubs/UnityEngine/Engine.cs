@@ -166,6 +166,7 @@ namespace UnityEngine.Headless
 		static void Kill(Component c)
 		{
 			if (c.destroyed) return;
+			if (c is MonoBehaviour alive && c.awoken) Messages.Send(alive, "OnDestroy", null);
 			try { c.EngineDestroy(); }
 			catch (Exception e) { Report(e); }
 			c.destroyed = true;

@@ -1,0 +1,71 @@
+// Drives the game as the host does: the host's scenes, a fresh start (the engine and the game's statics as in a new process), frames and clicks.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Player
+{
+	public const float Frame = 1f / 30f;
+	public static readonly string Data = Path.Combine(AppContext.BaseDirectory, "Data");
+
+	// Starts the game in scene with the progress kept in prefs (a new temporary file if null).
+	public static void Boot(string scene, string prefs = null, string data = null)
+	{
+		Engine.Reset();
+		if (statics == null)
+		{
+			statics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type t in typeof(Persistent).Assembly.GetTypes())
+				if (!t.ContainsGenericParameters)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsInitOnly && !f.IsLiteral) statics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+		}
+		foreach (KeyValuePair<FieldInfo, object> s in statics) s.Key.SetValue(null, Copy(s.Value));
+		Engine.Exceptions.Clear();
+		Scenes.Setup(data ?? Data, prefs ?? Path.GetTempFileName());
+		Application.LoadLevel(scene);
+		Frames(1);
+	}
+
+	// The game's static fields as a new process has them.
+	static List<KeyValuePair<FieldInfo, object>> statics;
+
+	static object Copy(object value)
+	{
+		ICloneable c = value as ICloneable;
+		return c != null && !(value is string) ? c.Clone() : value;
+	}
+
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) Engine.Step(Frame);
+	}
+
+	public static void Wait(float seconds)
+	{
+		Frames(Mathf.CeilToInt(seconds / Frame));
+	}
+
+	public static void Click(string text)
+	{
+		Assert.True(GuiDriver.Click(text), "nothing to click: " + text + "\n" + GuiDriver.Screen());
+		Frames(2);
+	}
+
+	public static string Screen { get { return GuiDriver.Screen(); } }
+
+	// From a fresh start to the main menu: intro, the first-run language chooser saved as it is.
+	public static void ToMainMenu(string prefs = null)
+	{
+		Boot("Preloader", prefs);
+		Wait(7);
+		if (GuiDriver.Click("Save")) Frames(2);
+		Assert.Equal(GameState.MENU, GameState.GetState());
+	}
+}
