@@ -56,6 +56,7 @@ public static class Art
 	static object Make(Type t, string name)
 	{
 		if (t == typeof(Texture) || t == typeof(Texture2D)) return Tex(name);
+		if (t == typeof(RenderTexture)) return new RenderTexture(512, 512, 24);
 		if (t == typeof(GUIStyle)) return new GUIStyle();
 		if (t == typeof(AudioClip)) return Clip(name);
 		if (t == typeof(Material)) return new Material(Shader.Find("Diffuse"));

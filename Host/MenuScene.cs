@@ -24,8 +24,8 @@ public static partial class Scenes
 		Type[] menus = { typeof(MissionSetupMenu), typeof(CharacterMenu), typeof(WeaponBuyMenu), typeof(HighscoreMenu), typeof(HelpMenu), typeof(OptionsMenu), typeof(StoryMenu) };
 		foreach (Type t in menus)
 			((Behaviour) Wire(go.AddComponent(t))).enabled = false;
-		MainMenu main = (MainMenu) Wire(go.AddComponent(typeof(MainMenu)));
-		main.mainMenuCharacterTexture = new RenderTexture(512, 512, 24);
+		Wire(go.AddComponent(typeof(MainMenu)));
+		((MainMenuConfigScript) go.GetComponent(typeof(MainMenuConfigScript))).config.quitButtonRect = new Rect(604, 4, 32, 32);
 		Wire(go.AddComponent(typeof(LanguagePopup)));
 
 		WeaponDescriptors weapons = (WeaponDescriptors) go.GetComponent(typeof(WeaponDescriptors));

@@ -44,7 +44,12 @@ public static class Program
 				Console.WriteLine("[error] " + e);
 			}
 		}
-		if (Engine.QuitRequested) Console.WriteLine("[quit]");
+		if (!Engine.QuitRequested)
+		{
+			Application.Quit();
+			Engine.Step(FrameTime);
+		}
+		Console.WriteLine("[quit]");
 		return 0;
 	}
 

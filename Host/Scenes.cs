@@ -16,6 +16,8 @@ public static partial class Scenes
 		Engine.RegisterScene("Preloader", Preloader);
 		Engine.RegisterScene("Panic", Panic);
 		Engine.RegisterScene("Menu", Menu);
+		Engine.RegisterScene("Townhall", Townhall);
+		Engine.RegisterScene("Score", Score);
 	}
 
 	public static GameObject Obj(string name, Transform parent = null, params Type[] components)
@@ -63,8 +65,8 @@ public static partial class Scenes
 		}
 		MissionDescriptors missions = Add<MissionDescriptors>(go);
 		Missions(missions);
-		Add<PlatformMac>(go).missionDescriptors = missions;
-		Add<PlatformPluginMac>(go);
+		Add<PlatformSteam>(go).missionDescriptors = missions;
+		Add<PlatformPluginSteam>(go);
 
 		Add<AudioSource>(go);
 		Add<AudioSource>(go);
@@ -126,7 +128,7 @@ public static partial class Scenes
 			d.canChooseDuration = d.name == "TOWNHALL" || d.name == "XMASSACRE";
 			m.missionDescriptors[i] = d;
 		}
-		m.lastCampaignMission = 2;
+		m.lastCampaignMission = 3;  // compared with highest_mission_finished, an order: the campaign ends with CHICKENS
 		m.threatLevelOptions = new TextPickerOption[4];
 		for (int i = 0; i < 4; i++)
 			m.threatLevelOptions[i] = Option(((Difficulty) i).ToString(), "MENU_MISSION_SETUP_THREAT_LEVEL_", "");

@@ -18,6 +18,7 @@ namespace UnityEngine.Headless
 
 		public static Action<string> LevelLoaded;
 		public static bool QuitRequested;
+		static bool quitSent;
 		public static TextWriter Log = Console.Out;
 		// Exceptions thrown by game code during messages and coroutines (Unity logs them and goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -71,6 +72,7 @@ namespace UnityEngine.Headless
 				coroutines.RemoveAll(c => c.done);
 				Animation.AdvanceAll(Time.deltaTime);
 				SendAll("LateUpdate");
+				DestroyDue();  // as Unity: what the update loop destroyed is gone before rendering (OnGUI)
 				var gui = new List<KeyValuePair<MonoBehaviour, Action>>();
 				foreach (MonoBehaviour mb in Registry.Live<MonoBehaviour>())
 				{
@@ -81,20 +83,31 @@ namespace UnityEngine.Headless
 				}
 				GuiPass.Run(gui);
 				AudioSource.AdvanceAll(dt);
-				while (true)
+				if (QuitRequested && !quitSent)
 				{
-					var now = new List<Object>();
-					var keep = new List<KeyValuePair<Object, float>>();
-					foreach (var d in destroys)
-						if (d.Value < 0 || Time.time >= d.Value) now.Add(d.Key); else keep.Add(d);
-					if (now.Count == 0) break;
-					destroys.Clear();
-					destroys.AddRange(keep);
-					foreach (Object o in now) DestroyNow(o);
+					quitSent = true;
+					foreach (MonoBehaviour mb in Registry.Live<MonoBehaviour>()) Messages.Send(mb, "OnApplicationQuit", null);
 				}
+				DestroyDue();
 				Registry.Compact();
 			}
 			finally { Registry.deferAwake = true; }
+		}
+
+		// The destroys that are due (deferred, or timed and expired), including those that OnDestroy asks for.
+		static void DestroyDue()
+		{
+			while (true)
+			{
+				var now = new List<Object>();
+				var keep = new List<KeyValuePair<Object, float>>();
+				foreach (var d in destroys)
+					if (d.Value < 0 || Time.time >= d.Value) now.Add(d.Key); else keep.Add(d);
+				if (now.Count == 0) break;
+				destroys.Clear();
+				destroys.AddRange(keep);
+				foreach (Object o in now) DestroyNow(o);
+			}
 		}
 
 		static void SendAll(string message)
@@ -137,7 +150,7 @@ namespace UnityEngine.Headless
 			Exceptions.Clear();
 			pendingLevel = null;
 			fixedAcc = 0;
-			QuitRequested = false;
+			QuitRequested = quitSent = false;
 			Application.loadedLevelName = "";
 			Time.Reset();
 			InputDriver.Clear();

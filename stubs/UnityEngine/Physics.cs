@@ -282,6 +282,12 @@ namespace UnityEngine
 		}
 	}
 
+	// Pushes the rigidbody on its object every physics step: force in world space, relativeForce along the body's own axes.
+	public class ConstantForce : Behaviour
+	{
+		public Vector3 force, relativeForce;
+	}
+
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
@@ -292,20 +298,23 @@ namespace UnityEngine
 		static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>();
 
 		// Closest enabled non-trigger collider (on an active object, layer in mask) hit by the ray; colliders holding the origin are skipped.
+		// A miss leaves hitInfo as the caller had it (as Unity's native call does; the game presets distance = -1 to detect misses).
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			hitInfo = new RaycastHit();
+			System.Runtime.CompilerServices.Unsafe.SkipInit(out hitInfo);
 			Vector3 d = direction.normalized;
 			if (d.sqrMagnitude == 0) return false;
+			RaycastHit best = new RaycastHit();
 			bool found = false;
 			foreach (Collider c in Registry.Live<Collider>())
 			{
 				if (!c.enabled || c.isTrigger || !c.Solid || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				float t = c.Ray(origin, d, out Vector3 n);
-				if (t < 0 || t > maxDistance || (found && t >= hitInfo.distance)) continue;
+				if (t < 0 || t > maxDistance || (found && t >= best.distance)) continue;
 				found = true;
-				hitInfo = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
+				best = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
 			}
+			if (found) hitInfo = best;
 			return found;
 		}
 
@@ -338,6 +347,11 @@ namespace UnityEngine
 		// One fixed step (core): rigidbodies, then trigger enter/stay/exit for pairs with a trigger and a mover (CharacterController or rigidbody).
 		internal static void Step(float dt)
 		{
+			foreach (ConstantForce cf in Registry.Live<ConstantForce>())
+			{
+				var body = (Rigidbody)cf.GetComponent(typeof(Rigidbody));
+				if (cf.enabled && body != null) body.AddForce(cf.force + cf.transform.rotation * cf.relativeForce);
+			}
 			foreach (Rigidbody rb in Registry.Live<Rigidbody>()) if (rb) rb.Integrate(dt);
 
 			var all = new List<Collider>();

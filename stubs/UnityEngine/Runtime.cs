@@ -51,12 +51,10 @@ namespace UnityEngine
 			else Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 		}
 
-		// Sends OnApplicationQuit to the live scripts once and sets Engine.QuitRequested.
+		// Sets Engine.QuitRequested; the live scripts get OnApplicationQuit at the end of the frame.
 		public static void Quit()
 		{
-			if (Engine.QuitRequested) return;
 			Engine.QuitRequested = true;
-			foreach (MonoBehaviour mb in Registry.Live<MonoBehaviour>()) Messages.Send(mb, "OnApplicationQuit", null);
 		}
 
 		public static void ExternalCall(string functionName, params object[] args) { }

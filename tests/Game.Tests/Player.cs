@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -67,5 +68,42 @@ public static class Player
 		Wait(7);
 		if (GuiDriver.Click("Save")) Frames(2);
 		Assert.Equal(GameState.MENU, GameState.GetState());
+	}
+
+	// To the main menu as a player with this progress: the game makes a new store, the money, XP and campaign progress are written into it
+	// as the store keeps them, and the game starts again with it. Returns the prefs file.
+	public static string ToMainMenu(int money, int xp, int highestMission = -1)
+	{
+		string prefs = Path.GetTempFileName();
+		ToMainMenu(prefs);
+		PlayerPrefs.SetInt("ud.bloodMoney", money);
+		PlayerPrefs.SetInt("ud.xp", xp);
+		PlayerPrefs.SetInt("ud.highest_mission_finished", highestMission);
+		ToMainMenu(prefs);
+		return prefs;
+	}
+
+	// Clicks the n-th (0 = top) enabled button whose text or tooltip is text: for look-alike buttons such as the pickers' arrows
+	// (which drop their tooltip while the select sound plays, so this waits for it).
+	public static void Click(string text, int n)
+	{
+		List<GuiControl> found = GuiDriver.Controls.Where(c => c.Enabled && c.Kind == "button" && (c.Text == text || c.Tooltip == text)).OrderBy(c => c.ScreenRect.y).ToList();
+		Assert.True(found.Count > n, "no button " + n + ": " + text + "\n" + Screen);
+		GuiDriver.ClickAt(found[n].ScreenRect.center.x, found[n].ScreenRect.center.y);
+		Wait(1);
+	}
+
+	// The network events that the game's listeners get from now on.
+	public static List<string> Events()
+	{
+		EventLog log = new EventLog();
+		Persistent.GetNWC().AddListener(log);
+		return log.Got;
+	}
+
+	public class EventLog
+	{
+		public readonly List<string> Got = new List<string>();
+		public void ParseNetworkEvent(string e) { Got.Add(e); }
 	}
 }
