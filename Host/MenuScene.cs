@@ -27,6 +27,9 @@ public static partial class Scenes
 		Wire(go.AddComponent(typeof(MainMenu)));
 		((MainMenuConfigScript) go.GetComponent(typeof(MainMenuConfigScript))).config.quitButtonRect = new Rect(604, 4, 32, 32);
 		Wire(go.AddComponent(typeof(LanguagePopup)));
+		LanguagePopupConfig language = ((LanguagePopupConfigScript) go.GetComponent(typeof(LanguagePopupConfigScript))).config;
+		language.backButtonRect = new Rect(40, 120, 80, 30);
+		language.saveButtonRect = new Rect(170, 120, 80, 30);
 
 		WeaponDescriptors weapons = (WeaponDescriptors) go.GetComponent(typeof(WeaponDescriptors));
 		weapons.menuWeaponDescriptors = new MenuWeaponDescriptor[Weapons.Length];
@@ -56,6 +59,7 @@ public static partial class Scenes
 
 		HelpMenuConfig help = ((HelpMenuConfigScript) go.GetComponent(typeof(HelpMenuConfigScript))).config;
 		help.langHelpMenuDescriptors = new LangHelpMenuDescriptor[] { HelpPages("EN"), HelpPages("DE") };
+		HighscoreLayout(((HighscoreMenuConfigScript) go.GetComponent(typeof(HighscoreMenuConfigScript))).config);
 
 		FLMenu menu = Add<FLMenu>(go);
 		menu.persistentPrefab = PersistentPrefab();
