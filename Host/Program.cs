@@ -64,9 +64,14 @@ public static class Program
 			case "frames": Frames(int.Parse(arg)); break;
 			case "screen": Console.Write(GuiDriver.Screen()); break;
 			case "click":
-				if (!GuiDriver.Click(arg)) Console.WriteLine("[error] nothing to click: " + arg);
+			{
+				// "click TEXT #N": the Nth of the controls that match, top to bottom
+				int nth = 0, cut = arg.LastIndexOf(" #");
+				if (cut > 0 && int.TryParse(arg.Substring(cut + 2), out nth)) arg = arg.Substring(0, cut);
+				if (!GuiDriver.Click(arg, nth)) Console.WriteLine("[error] nothing to click: " + arg);
 				else Frames(1);
 				break;
+			}
 			case "press": InputDriver.Press(arg); Frames(1); break;
 			case "hold":
 			{
@@ -83,7 +88,7 @@ public static class Program
 				break;
 			}
 			case "quit": return false;
-			default: Console.WriteLine("[error] commands: wait S, frames N, screen, click TEXT, press NAME, hold NAME S, axis NAME V, quit"); break;
+			default: Console.WriteLine("[error] commands: wait S, frames N, screen, click TEXT [#N], press NAME, hold NAME S, axis NAME V, quit"); break;
 		}
 		return true;
 	}

@@ -17,6 +17,9 @@ public static partial class Scenes
 		Engine.RegisterScene("Panic", Panic);
 		Engine.RegisterScene("Menu", Menu);
 		Engine.RegisterScene("Townhall", Townhall);
+		Engine.RegisterScene("Bus", Bus);
+		Engine.RegisterScene("Chickens", Chickens);
+		Engine.RegisterScene("Xmassacre", Xmassacre);
 		Engine.RegisterScene("Score", Score);
 	}
 

@@ -193,12 +193,13 @@ namespace UnityEngine.Headless
 		public static IList<GuiControl> Controls { get { return GuiPass.last.AsReadOnly(); } }
 
 		// Clicks the topmost enabled button/toggle/slider whose text or tooltip contains text (an exact match preferred,
-		// ignoring case) and not covered by a window in front of it; false if none.
-		public static bool Click(string text)
+		// ignoring case) and not covered by a window in front of it; with nth > 0, the nth such control top to bottom. False if none.
+		public static bool Click(string text, int nth = 0)
 		{
 			List<GuiControl> list = GuiPass.last;
 			GuiControl best = null;
 			bool bestExact = false;
+			var all = new List<GuiControl>();
 			for (int i = 0; i < list.Count; i++)
 			{
 				GuiControl c = list[i];
@@ -206,8 +207,10 @@ namespace UnityEngine.Headless
 				bool exact = Eq(c.Text, text) || Eq(c.Tooltip, text);
 				if (!exact && !Has(c.Text, text) && !Has(c.Tooltip, text)) continue;
 				if (Covered(list, i)) continue;
+				all.Add(c);
 				if (best == null || exact || !bestExact) { best = c; bestExact = exact; }
 			}
+			if (nth > 0) best = Sorted(all).Skip(nth - 1).FirstOrDefault();
 			if (best == null) return false;
 			ClickAt(best.ScreenRect.center.x, best.ScreenRect.center.y);
 			return true;

@@ -104,15 +104,50 @@ namespace UnityEngine
 		internal override float Ray(Vector3 o, Vector3 d, out Vector3 n) { Ends(out Vector3 a, out Vector3 b, out float r); return Physics.CapsuleRay(a, b, r, o, d, out n); }
 	}
 
-	// Data only: vehicle physics is out of scope (rpm stays 0); not hit by queries or movers.
+	// Plain wheels on flat ground (no suspension, no slip); not hit by queries or movers. Each fixed step the live wheels of a rigidbody
+	// carry it (no gravity), push it along their heading (its forward turned by steerAngle) with motorTorque / radius, turn it about its
+	// up axis by its forward speed and the largest steer angle over the wheelbase, and drop its sideways speed; rpm follows that speed.
 	public class WheelCollider : Collider
 	{
 		public Vector3 center;
 		public float radius = 0.5f, suspensionDistance = 0.1f;
 		public float motorTorque, brakeTorque, steerAngle;
-		public float rpm => 0f;
+		public float rpm { get; private set; }
 		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2 * radius));
 		internal override bool Solid => false;
+
+		internal static void DriveAll(float dt)
+		{
+			var cars = new Dictionary<Rigidbody, List<WheelCollider>>();
+			foreach (WheelCollider w in Registry.Live<WheelCollider>())
+			{
+				Rigidbody rb = w.attachedRigidbody;
+				if (!w.enabled || rb == null || rb.isKinematic) continue;
+				if (!cars.TryGetValue(rb, out List<WheelCollider> list)) cars[rb] = list = new List<WheelCollider>();
+				list.Add(w);
+			}
+			foreach (var car in cars)
+			{
+				Rigidbody rb = car.Key;
+				Transform t = rb.transform;
+				Vector3 push = Vector3.zero;
+				float steer = 0, zmin = float.MaxValue, zmax = float.MinValue;
+				foreach (WheelCollider w in car.Value)
+				{
+					push += t.rotation * Quaternion.AngleAxis(w.steerAngle, Vector3.up) * Vector3.forward * (w.motorTorque / w.radius);
+					if (Math.Abs(w.steerAngle) > Math.Abs(steer)) steer = w.steerAngle;
+					float z = t.InverseTransformPoint(w.transform.TransformPoint(w.center)).z;
+					zmin = Math.Min(zmin, z); zmax = Math.Max(zmax, z);
+				}
+				if (push != Vector3.zero) rb.AddForce(push);
+				float v = Vector3.Dot(rb.velocity, t.forward);
+				float yaw = v * dt * (float)Math.Tan(steer * Mathf.Deg2Rad) / Math.Max(1, zmax - zmin) * Mathf.Rad2Deg;
+				t.rotation = Quaternion.AngleAxis(yaw, t.up) * t.rotation;
+				rb.velocity = t.forward * v;
+				rb.onWheels = true;
+				foreach (WheelCollider w in car.Value) w.rpm = v / (2 * Mathf.PI * w.radius) * 60;
+			}
+		}
 	}
 
 	// An upright capsule (unscaled height/radius around center) that moves as an AABB: one axis at a time (y, x, z),
@@ -196,6 +231,7 @@ namespace UnityEngine
 		public float mass = 1, drag, angularDrag = 0.05f;
 		public bool useGravity = true, isKinematic, freezeRotation, detectCollisions = true;
 		bool sleeping;
+		internal bool onWheels;
 		HashSet<object> contacts = new HashSet<object>();
 		static readonly object Ground = new object();
 
@@ -230,8 +266,10 @@ namespace UnityEngine
 		// Without detectCollisions only the ground stops it, silently.
 		internal void Integrate(float dt)
 		{
+			bool carried = onWheels;
+			onWheels = false;
 			if (isKinematic || sleeping) return;
-			if (useGravity) velocity += Physics.gravity * dt;
+			if (useGravity && !carried) velocity += Physics.gravity * dt;
 			if (drag > 0) velocity *= Mathf.Clamp01(1 - drag * dt);
 			Vector3 move = velocity * dt;
 			if (move.sqrMagnitude == 0) return;
@@ -344,7 +382,7 @@ namespace UnityEngine
 		}
 		internal static bool Ignored(Collider a, Collider b) => ignored.Count > 0 && ignored.Contains(Key(a, b));
 
-		// One fixed step (core): rigidbodies, then trigger enter/stay/exit for pairs with a trigger and a mover (CharacterController or rigidbody).
+		// One fixed step (core): wheels, rigidbodies, then trigger enter/stay/exit for pairs with a trigger and a mover (CharacterController or rigidbody).
 		internal static void Step(float dt)
 		{
 			foreach (ConstantForce cf in Registry.Live<ConstantForce>())
@@ -352,6 +390,7 @@ namespace UnityEngine
 				var body = (Rigidbody)cf.GetComponent(typeof(Rigidbody));
 				if (cf.enabled && body != null) body.AddForce(cf.force + cf.transform.rotation * cf.relativeForce);
 			}
+			WheelCollider.DriveAll(dt);
 			foreach (Rigidbody rb in Registry.Live<Rigidbody>()) if (rb) rb.Integrate(dt);
 
 			var all = new List<Collider>();

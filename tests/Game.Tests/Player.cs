@@ -87,9 +87,7 @@ public static class Player
 	// (which drop their tooltip while the select sound plays, so this waits for it).
 	public static void Click(string text, int n)
 	{
-		List<GuiControl> found = GuiDriver.Controls.Where(c => c.Enabled && c.Kind == "button" && (c.Text == text || c.Tooltip == text)).OrderBy(c => c.ScreenRect.y).ToList();
-		Assert.True(found.Count > n, "no button " + n + ": " + text + "\n" + Screen);
-		GuiDriver.ClickAt(found[n].ScreenRect.center.x, found[n].ScreenRect.center.y);
+		Assert.True(GuiDriver.Click(text, n + 1), "no button " + n + ": " + text + "\n" + Screen);
 		Wait(1);
 	}
 
