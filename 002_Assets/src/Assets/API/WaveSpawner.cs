@@ -62,7 +62,7 @@ public class WaveSpawner : MonoBehaviour {
 				Spawn(w.enemies[k], w.paths[k % w.paths.Length]);
 				yield return new WaitForSeconds(w.spawnInterval);
 			}
-			//x
+			if (index < waves.Length - 1) index++;
 		}
 	}
 
