@@ -69,7 +69,7 @@ public static class Program
 				int nth = 0, cut = arg.LastIndexOf(" #");
 				if (cut > 0 && int.TryParse(arg.Substring(cut + 2), out nth)) arg = arg.Substring(0, cut);
 				if (!GuiDriver.Click(arg, nth)) Console.WriteLine("[error] nothing to click: " + arg);
-				else Frames(1);
+				else Frames(2);
 				break;
 			}
 			case "press": InputDriver.Press(arg); Frames(1); break;

@@ -50,6 +50,7 @@ namespace UnityEngine.Headless
 		}
 
 		internal static readonly List<Event> queue = new List<Event>();
+		internal static bool hovering;
 		internal static List<GuiControl> last = new List<GuiControl>();
 		static readonly List<int> order = new List<int>();  // focus order of window ids, back to front
 		static List<Win> wins = new List<Win>(), shown = new List<Win>();  // this event's windows; the previous event's, in focus order
@@ -61,7 +62,7 @@ namespace UnityEngine.Headless
 		// Engine.Reset: forget queued clicks, the record and window focus.
 		internal static void Reset()
 		{
-			queue.Clear(); last = new List<GuiControl>(); order.Clear(); shown = new List<Win>(); hot = null;
+			queue.Clear(); hovering = false; last = new List<GuiControl>(); order.Clear(); shown = new List<Win>(); hot = null;
 		}
 
 		// One pass per event: Layout, each queued mouse event, then the recorded Repaint.
@@ -71,6 +72,13 @@ namespace UnityEngine.Headless
 			var events = new List<Event> { new Event(EventType.Layout, mouse) };
 			events.AddRange(queue);
 			queue.Clear();
+			if (hovering)
+			{
+				hovering = false;
+				queue.Add(new Event(EventType.MouseDown, mouse));
+				queue.Add(new Event(EventType.MouseUp, mouse));
+				InputDriver.Press("Fire1");
+			}
 			events.Add(new Event(EventType.Repaint, mouse));
 			foreach (Event e in events)
 			{
@@ -216,14 +224,12 @@ namespace UnityEngine.Headless
 			return true;
 		}
 
-		// Moves the mouse to (x, y) (GUI coordinates, y down), queues a mouse down+up there for the next frame's GUI and presses Fire1.
+		// Moves the mouse to (x, y) (GUI coordinates, y down) for the next frame, as a hand hovers before it clicks; the frame after,
+		// the GUI gets a mouse down+up there and Fire1 is pressed.
 		public static void ClickAt(float x, float y)
 		{
-			var p = new Vector2(x, y);
-			InputDriver.MousePosition = p;
-			GuiPass.queue.Add(new Event(EventType.MouseDown, p));
-			GuiPass.queue.Add(new Event(EventType.MouseUp, p));
-			InputDriver.Press("Fire1");
+			InputDriver.MousePosition = new Vector2(x, y);
+			GuiPass.hovering = true;
 		}
 
 		// One line a control, top to bottom (by y, then x); a window's controls follow it, indented.

@@ -70,7 +70,7 @@ public class MenuTests
 	{
 		Player.ToMainMenu();
 		Assert.True(GuiDriver.Click("quit_button"));
-		Player.Frames(1);  // the host steps no further
+		Player.Frames(2);  // hover, then the click; the host steps no further
 		Assert.True(Engine.QuitRequested);
 	}
 

@@ -61,6 +61,8 @@ public class MissionTests
 		Assert.Equal(30, Scorer.GetScore());
 		Assert.Equal(75, Ud.experience_points);  // enemyXP 50 x 1.5
 		Assert.Empty(Engine.Exceptions);
+		Sys.SetEndSequenceMode(FLSystem.ESM_LOST);  // the end pays only a chain still open: this one was paid
+		Assert.Equal(75, Ud.experience_points);
 	}
 
 	[Fact]
@@ -155,9 +157,8 @@ public class MissionTests
 		Assert.Equal(GameState.MENU, GameState.GetState());
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(-1, Ud.highest_mission_finished);
-		// FLHUD.OnGUI reads the FLSystem that the game's end cleared in this frame's click (reported); the mouse-over sound's error
-		// comes from the driver's click moving the mouse onto the button in the click's frame.
-		Assert.All(Engine.Exceptions, e => Assert.True(e.StackTrace.Contains("FLHUD.OnGUI") || e.StackTrace.Contains("PlayMouseOverSound"), e.ToString()));
+		// FLHUD.OnGUI reads the FLSystem that the game's end cleared in this frame's click (the game's own, as in Unity)
+		Assert.All(Engine.Exceptions, e => Assert.Contains("FLHUD.OnGUI", e.StackTrace));
 	}
 
 	[Fact]

@@ -56,7 +56,7 @@ public static class Player
 	public static void Click(string text)
 	{
 		Assert.True(GuiDriver.Click(text), "nothing to click: " + text + "\n" + GuiDriver.Screen());
-		Frames(2);
+		Frames(3);  // the hover, the click, what it started
 	}
 
 	public static string Screen { get { return GuiDriver.Screen(); } }

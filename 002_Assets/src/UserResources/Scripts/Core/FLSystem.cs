@@ -928,7 +928,8 @@ public class FLSystem : MonoBehaviour
 
         DisableEnvironmentSounds();
         ScoreSystem scorer = ScoreSystem.GetInstance();
-        if (scorer.NeedsApplyScore())
+        bool chainPending = scorer.NeedsApplyScore();
+        if (chainPending)
         {
             scorer.ApplyScore(false);
             scorer.ApplyScorePair();
@@ -951,7 +952,7 @@ public class FLSystem : MonoBehaviour
 
         Persistent.totalScore = scorer.GetTotalScore();
         NetworkClient net = Persistent.GetNWC();
-        net.ApplyScoreAndStopGame(UserData.GetInstance().gameID, scorer.GetCurrentScoreGroup().numExplodeEvents, ((WeaponKills[]) scorer.GetCurrentScoreGroup().weaponKills.ToBuiltin(typeof(WeaponKills))), wasVictory, Persistent.totalScore, GetCurrentMissionID());
+        net.ApplyScoreAndStopGame(UserData.GetInstance().gameID, chainPending ? scorer.GetCurrentScoreGroup().numExplodeEvents : 0, chainPending ? ((WeaponKills[]) scorer.GetCurrentScoreGroup().weaponKills.ToBuiltin(typeof(WeaponKills))) : new WeaponKills[0], wasVictory, Persistent.totalScore, GetCurrentMissionID());
     }
 
 
