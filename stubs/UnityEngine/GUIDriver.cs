@@ -232,17 +232,23 @@ namespace UnityEngine.Headless
 			GuiPass.hovering = true;
 		}
 
-		// One line a control, top to bottom (by y, then x); a window's controls follow it, indented.
+		// One line a control, top to bottom (by y, then x); a window's controls follow it, indented; repeats of a line are counted (x N).
 		public static string Screen()
 		{
 			List<GuiControl> list = GuiPass.last;
-			var sb = new StringBuilder();
+			var lines = new List<string>();
 			foreach (GuiControl c in Sorted(list.Where(c => c.WindowId < 0 || c.Kind == "window")))
 			{
-				sb.Append(c).Append('\n');
+				lines.Add(c.ToString());
 				if (c.Kind == "window")
 					foreach (GuiControl k in Sorted(list.Where(k => k.WindowId == c.WindowId && k.Kind != "window")))
-						sb.Append("  ").Append(k).Append('\n');
+						lines.Add("  " + k);
+			}
+			var sb = new StringBuilder();
+			for (int i = 0, n; i < lines.Count; i += n)
+			{
+				for (n = 1; i + n < lines.Count && lines[i + n] == lines[i]; n++) { }
+				sb.Append(lines[i]).Append(n > 1 ? "  x" + n : "").Append('\n');
 			}
 			return sb.ToString();
 		}
