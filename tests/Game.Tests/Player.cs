@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
@@ -29,6 +30,7 @@ public static class Player
 		}
 		foreach (KeyValuePair<FieldInfo, object> s in statics) s.Key.SetValue(null, Copy(s.Value));
 		Engine.Exceptions.Clear();
+		UnityEngine.Random.seed = 1;  // the same game every run
 		Scenes.Setup(data ?? Data, prefs ?? Path.GetTempFileName());
 		Application.LoadLevel(scene);
 		Frames(1);
@@ -98,6 +100,22 @@ public static class Player
 		Persistent.GetNWC().AddListener(log);
 		return log.Got;
 	}
+
+	// What the native Steam stand-in prints to the process's stdout (as "[steam] achievement CHICKEN") while act runs.
+	public static string SteamOutput(Action act)
+	{
+		string file = Path.GetTempFileName();
+		int fd = open(file, 1), saved = dup(1);
+		dup2(fd, 1);
+		try { act(); }
+		finally { dup2(saved, 1); close(saved); close(fd); }
+		return File.ReadAllText(file);
+	}
+
+	[DllImport("libc")] static extern int open(string path, int flags);
+	[DllImport("libc")] static extern int dup(int fd);
+	[DllImport("libc")] static extern int dup2(int fd, int to);
+	[DllImport("libc")] static extern int close(int fd);
 
 	public class EventLog
 	{
