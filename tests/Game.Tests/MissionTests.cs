@@ -69,18 +69,9 @@ public class MissionTests
 	public void TheClockRunningOutWinsAndTheScoreScenePaysOut()
 	{
 		string prefs = System.IO.Path.GetTempFileName();
-		Player.ToMainMenu(prefs);
-		Player.Click("Start mission");
-		Player.Wait(1);
-		Player.Click("HorizontalPickerPreviousButton", 0);
-		Player.Click("HorizontalPickerPreviousButton", 0);
+		Player.MissionSetup("HorizontalPickerPreviousButton", 2, prefs);
 		Assert.Contains("1 minutes", Player.Screen);
-		Player.Click("Play");
-		for (int page = 0; page < 2; page++)
-		{
-			GuiDriver.ClickAt(512, 320);
-			Player.Frames(2);
-		}
+		Player.PlayThroughTheStory();
 		Assert.Equal(GameState.GAME, GameState.GetState());
 		int money = Ud.bloodMoney;
 		Player.Wait(59);

@@ -85,6 +85,26 @@ public static class Player
 		return prefs;
 	}
 
+	// From the main menu (a new player's, or the one in prefs) to the mission set-up, with the duration picker's arrow clicked times.
+	public static void MissionSetup(string durationArrow, int times, string prefs = null)
+	{
+		ToMainMenu(prefs);
+		Click("Start mission");
+		Wait(1);
+		for (int i = 0; i < times; i++) Click(durationArrow, 0);
+	}
+
+	// Play, then a click on each of the mission's two story pages: the game starts.
+	public static void PlayThroughTheStory()
+	{
+		Click("Play");
+		for (int page = 0; page < 2; page++)
+		{
+			GuiDriver.ClickAt(512, 320);
+			Frames(2);
+		}
+	}
+
 	// Clicks the n-th (0 = top) enabled button whose text or tooltip is text: for look-alike buttons such as the pickers' arrows
 	// (which drop their tooltip while the select sound plays, so this waits for it).
 	public static void Click(string text, int n)

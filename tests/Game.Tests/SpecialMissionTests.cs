@@ -42,18 +42,9 @@ public class SpecialMissionTests
 	// From a fresh start: the Townhall mission with the duration Endless, through its story into the game.
 	static void StartEndless()
 	{
-		Player.ToMainMenu();
-		Player.Click("Start mission");
-		Player.Wait(1);
-		Player.Click("HorizontalPickerNextButton", 0);
-		Player.Click("HorizontalPickerNextButton", 0);
+		Player.MissionSetup("HorizontalPickerNextButton", 2);
 		Assert.Contains("Endless", Player.Screen);
-		Player.Click("Play");
-		for (int page = 0; page < 2; page++)
-		{
-			GuiDriver.ClickAt(512, 320);
-			Player.Frames(2);
-		}
+		Player.PlayThroughTheStory();
 		Assert.Equal(GameState.GAME, GameState.GetState());
 	}
 

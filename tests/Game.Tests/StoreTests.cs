@@ -185,11 +185,7 @@ public class StoreTests
 	[Fact]
 	public void EndlessGamesStartWithNoPlaytimeAndAMatchingCheck()
 	{
-		Player.ToMainMenu();
-		Player.Click("Start mission");
-		Player.Wait(1);
-		Player.Click("HorizontalPickerNextButton", 0);
-		Player.Click("HorizontalPickerNextButton", 0);
+		Player.MissionSetup("HorizontalPickerNextButton", 2);
 		Assert.Contains("Endless", Player.Screen);
 		Player.Click("Play");
 		Assert.True(Persistent.GetGameOptions().endlessMode);
