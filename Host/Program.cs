@@ -76,9 +76,8 @@ public static class Program
 			case "hold":
 			{
 				int cut = arg.LastIndexOf(' ');
-				float seconds = Number(arg.Substring(cut + 1));
-				InputDriver.Hold(arg.Substring(0, cut), seconds);
-				Frames(Mathf.CeilToInt(seconds / FrameTime));
+				// held from now while the next commands run, so that it can be held with a press (left ctrl + f7)
+				InputDriver.Hold(arg.Substring(0, cut), Number(arg.Substring(cut + 1)));
 				break;
 			}
 			case "axis":
