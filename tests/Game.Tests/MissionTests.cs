@@ -17,26 +17,6 @@ public class MissionTests
 	static PlayerWeaponSystem Weapons { get { return (PlayerWeaponSystem) Sys.GetPlayer().GetComponent(typeof(PlayerWeaponSystem)); } }
 	static Weapon Gun { get { return Weapons.GetCurrentWeapon(); } }
 
-	static void Hold(string button, float seconds)
-	{
-		InputDriver.Hold(button, seconds);
-		Player.Wait(seconds);
-	}
-
-	static void Press(string button)
-	{
-		InputDriver.Press(button);
-		Player.Frames(1);
-	}
-
-	// An axis for the given time (Mouse X/Y: one frame's delta).
-	static void Axis(string name, float value, float seconds)
-	{
-		InputDriver.SetAxis(name, value);
-		Player.Wait(seconds);
-		InputDriver.SetAxis(name, 0);
-	}
-
 	// The name of the barricade mesh that the town hall shows (Barricade0 = undamaged ... Barricade5 = the last one fallen).
 	static string Barricade()
 	{
@@ -48,11 +28,11 @@ public class MissionTests
 	{
 		Player.Boot("Townhall");
 		Player.Wait(5);
-		Axis("Mouse X", 20, Player.Frame);  // turned away, the first enemy (coming down the crosshair's line) is missed
-		Hold("Fire1", 1);
+		Player.Axis("Mouse X", 20, Player.Frame);  // turned away, the first enemy (coming down the crosshair's line) is missed
+		Player.Hold("Fire1", 1);
 		Assert.Equal(0, Scorer.GetGameKills());
-		Axis("Mouse X", -20, Player.Frame);
-		Hold("Fire1", 2);
+		Player.Axis("Mouse X", -20, Player.Frame);
+		Player.Hold("Fire1", 2);
 		Assert.Equal(1, Scorer.GetGameKills());
 		Assert.Equal(1, Group.numHeadEvents);  // level shots hit above y = 2
 		Assert.Equal(30, Group.buckets);  // the M4's headshot money at the direct start's threat level
@@ -83,7 +63,7 @@ public class MissionTests
 		int pay = Persistent.totalScore.totalRoundScore + 50;  // the completion bonus: 50 a minute at the low threat level
 		int xp = Ud.experience_points;
 		Player.Wait(5);
-		Press("Fire1");
+		Player.Press("Fire1");
 		Player.Frames(2);
 		Assert.Equal("Score", Application.loadedLevelName);
 		Player.Wait(25);
@@ -108,7 +88,7 @@ public class MissionTests
 		Player.Boot("Townhall");
 		Player.Wait(1);
 		int money = Ud.bloodMoney;
-		Axis("Horizontal", 1, 11);
+		Player.Axis("Horizontal", 1, 11);
 		Assert.Equal(FLSystem.ESM_LOST, Sys.GetEndSequenceMode());
 		Assert.False(Persistent.totalScore.hasWon);
 		Assert.Equal(0.1f, Time.timeScale);
@@ -116,7 +96,7 @@ public class MissionTests
 		Player.Wait(1);
 		Assert.Equal("Townhall", Application.loadedLevelName);  // the lose sequence waits for a click after 5 s
 		Player.Wait(4);
-		Press("Fire1");
+		Player.Press("Fire1");
 		Player.Frames(2);
 		Assert.Equal("Score", Application.loadedLevelName);
 		Assert.Equal(1f, Time.timeScale);
@@ -131,7 +111,7 @@ public class MissionTests
 	{
 		Player.Boot("Townhall");
 		Player.Wait(3);
-		Press("escape");
+		Player.Press("escape");
 		Player.Frames(2);
 		foreach (string item in new[] { "Paused", "Resume game", "Help", "Options", "Exit game" })
 			Assert.Contains(item, Player.Screen);
@@ -142,7 +122,7 @@ public class MissionTests
 		Player.Wait(1);
 		Assert.DoesNotContain("Paused", Player.Screen);
 		Assert.True(Persistent.playtimeLeft < clock);
-		Press("escape");
+		Player.Press("escape");
 		Player.Frames(2);
 		Player.Click("Exit game");
 		Assert.Equal(GameState.MENU, GameState.GetState());
@@ -157,15 +137,15 @@ public class MissionTests
 	{
 		Player.Boot("Townhall");
 		Player.Wait(1);
-		Axis("Horizontal", 1, 1.2f);  // within 10 of the tent
+		Player.Axis("Horizontal", 1, 1.2f);  // within 10 of the tent
 		Player.Wait(6);
 		Assert.Equal(90, Gun.GetAmmo());
-		Axis("Vertical", 1, 1);  // onto the ammo crate
+		Player.Axis("Vertical", 1, 1);  // onto the ammo crate
 		Assert.Equal(120, Gun.GetAmmo());  // a clip for each weapon with limited ammo
 		Assert.Null(GameObject.Find("AmmoPickup(Clone)"));
 		Player.Wait(9);
 		Assert.Equal("Barricade1", Barricade());  // the first exploder has blown the barricade
-		Axis("Vertical", -1, 2);  // back onto the toolbox
+		Player.Axis("Vertical", -1, 2);  // back onto the toolbox
 		Assert.Null(GameObject.Find("ToolboxPickup(Clone)"));
 		Assert.Equal("Barricade0", Barricade());
 		Assert.Equal(1, Sys.GetTownhallRepairs());
@@ -296,39 +276,39 @@ public class MissionTests
 	{
 		Player.Boot("Townhall");
 		Player.Wait(1.5f);
-		Axis("Mouse Y", -20, Player.Frame);  // at the ground
-		Press("Fire1");
+		Player.Axis("Mouse Y", -20, Player.Frame);  // at the ground
+		Player.Press("Fire1");
 		Player.Wait(0.2f);
 		Assert.Equal(new[] { 29, 90 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
-		Press("r");
+		Player.Press("r");
 		Assert.Equal(new[] { 30, 89 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
 		Player.Wait(1.8f);
-		Press("Fire1");  // still reloading (2 s)
+		Player.Press("Fire1");  // still reloading (2 s)
 		Assert.Equal(30, Gun.GetClipAmmo());
 		Player.Wait(0.3f);
-		Press("2");
+		Player.Press("2");
 		Assert.Equal("Pistol", Gun.GetName());
-		Press("1");  // within the switch time
+		Player.Press("1");  // within the switch time
 		Assert.Equal("Pistol", Gun.GetName());
 		Player.Wait(0.4f);
-		Press("3");  // no special weapon equipped
-		Press("1");
+		Player.Press("3");  // no special weapon equipped
+		Player.Press("1");
 		Assert.Equal("M4", Gun.GetName());
 		Gun.ammo = 5;
 		Player.Wait(0.5f);
-		Hold("Fire1", 6);  // the clip, a reload of the last 5, those
+		Player.Hold("Fire1", 6);  // the clip, a reload of the last 5, those
 		Assert.True(Gun.IsEmpty());
 		Assert.Equal(new[] { 0, 0 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
-		Press("Fire1");
+		Player.Press("Fire1");
 		Assert.Equal(Gun.GetModelDesc().emptySound.clip, Sys.GetPlayer().audio.clip);
 		Assert.InRange(Weapon.nextState - Time.time, 0.4f, 0.5f);
-		Press("r");  // nothing to reload
+		Player.Press("r");  // nothing to reload
 		Assert.Equal(0, Gun.GetClipAmmo());
 		Player.Wait(0.5f);
-		Press("2");
+		Player.Press("2");
 		Player.Wait(0.5f);
 		Gun.SetClipAmmo(0);
-		Press("r");
+		Player.Press("r");
 		Assert.Equal(12, Gun.GetClipAmmo());
 		Assert.Empty(Engine.Exceptions);
 	}

@@ -61,6 +61,28 @@ public static class Player
 		Frames(3);  // the hover, the click, what it started
 	}
 
+	// A button held for the given time, while the game runs.
+	public static void Hold(string button, float seconds)
+	{
+		InputDriver.Hold(button, seconds);
+		Wait(seconds);
+	}
+
+	// A key or button pressed for one frame.
+	public static void Press(string button)
+	{
+		InputDriver.Press(button);
+		Frames(1);
+	}
+
+	// An axis for the given time (Mouse X/Y: one frame's delta).
+	public static void Axis(string name, float value, float seconds)
+	{
+		InputDriver.SetAxis(name, value);
+		Wait(seconds);
+		InputDriver.SetAxis(name, 0);
+	}
+
 	public static string Screen { get { return GuiDriver.Screen(); } }
 
 	// From a fresh start to the main menu: intro, the first-run language chooser saved as it is.

@@ -14,19 +14,6 @@ public class SpecialMissionTests
 	static ScoreSystem Scorer { get { return ScoreSystem.GetInstance(); } }
 	const string Achievement = "[steam] achievement ";
 
-	static void Hold(string button, float seconds)
-	{
-		InputDriver.Hold(button, seconds);
-		Player.Wait(seconds);
-	}
-
-	static void Axis(string name, float value, float seconds)
-	{
-		InputDriver.SetAxis(name, value);
-		Player.Wait(seconds);
-		InputDriver.SetAxis(name, 0);
-	}
-
 	// After the end sequence: a click, the Score scene counting up; returns the money then.
 	static int ToScore()
 	{
@@ -57,7 +44,7 @@ public class SpecialMissionTests
 		Assert.Equal(GameMode.ENDLESS, Sys.GetGameMode());
 		Assert.InRange(Persistent.playtimeLeft, 19, 21);
 		Assert.Equal(FLSystem.ESM_INGAME, Sys.GetEndSequenceMode());
-		Axis("Horizontal", 1, 11);  // into the world bounds
+		Player.Axis("Horizontal", 1, 11);  // into the world bounds
 		Assert.Equal(FLSystem.ESM_LOST, Sys.GetEndSequenceMode());
 		Assert.Equal(GameState.HS_WAIT_CLICK, GameState.GetState());
 		Assert.Equal(money + Persistent.totalScore.totalRoundScore, ToScore());  // no completion bonus
@@ -146,13 +133,13 @@ public class SpecialMissionTests
 	{
 		Player.Boot("Bus");
 		Player.Wait(1);
-		Axis("Horizontal", -1, 1);  // to x = 10, beside the bus coming down the road at x = 12
+		Player.Axis("Horizontal", -1, 1);  // to x = 10, beside the bus coming down the road at x = 12
 		Player.Wait(1);
 		float z = Bus.transform.position.z;
 		Player.Wait(5);
 		Assert.Equal(z, Bus.transform.position.z);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(EnemyScript)));
-		Axis("Horizontal", 1, 0.5f);
+		Player.Axis("Horizontal", 1, 0.5f);
 		Player.Wait(2);
 		Assert.True(Bus.transform.position.z < z - 4);
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(EnemyScript)));  // node 0 (z = 26) passed
@@ -165,7 +152,7 @@ public class SpecialMissionTests
 	{
 		Player.Boot("Bus");
 		Player.Wait(3);
-		Hold("Fire1", 6);
+		Player.Hold("Fire1", 6);
 		Assert.Equal(2, Scorer.GetGameKills());
 		string said = Player.SteamOutput(() => { while (Sys.GetEndSequenceMode() == FLSystem.ESM_INGAME && Time.time < 60) Player.Frames(1); });
 		Assert.Equal(FLSystem.ESM_WON, Sys.GetEndSequenceMode());
@@ -184,7 +171,7 @@ public class SpecialMissionTests
 		Player.Wait(3);
 		GameObject boss = Level.chickenBoss;
 		Assert.False(boss.active);
-		Hold("Fire1", 3);
+		Player.Hold("Fire1", 3);
 		Assert.Equal(5, Scorer.GetChickensKilled());
 		Assert.True(boss.active);
 		Assert.NotNull(GameObject.Find("ChickenCutScene(Clone)"));
@@ -222,7 +209,7 @@ public class SpecialMissionTests
 		Player.Frames(2);
 		Assert.Equal(7, Scorer.GetChickensKilled());
 		Assert.False(Level.chickenBoss.active);  // the farthest one on its post is left
-		Hold("Fire1", 1);
+		Player.Hold("Fire1", 1);
 		Player.Frames(1);
 		Assert.Equal(8, Scorer.GetChickensKilled());
 		Assert.True(Level.chickenBoss.active);
@@ -235,7 +222,7 @@ public class SpecialMissionTests
 	{
 		Player.Boot("Chickens");
 		Player.Wait(3);
-		Hold("Fire1", 3);
+		Player.Hold("Fire1", 3);
 		ChickenBossScript boss = (ChickenBossScript) Level.chickenBoss.GetComponent(typeof(ChickenBossScript));
 		Player.Wait(10);
 		Assert.InRange(Sys.GetPlayerController().GetHitPoints(), 1, 90);  // its bullets
@@ -257,7 +244,7 @@ public class SpecialMissionTests
 		EnemyScript first = (EnemyScript) UnityEngine.Object.FindObjectsOfType(typeof(EnemyScript)).First();
 		Assert.StartsWith("XmasEnemyAK47", first.name);
 		Assert.NotNull(Utils.Find(first.transform, "XmasHead"));
-		Hold("Fire1", 2);
+		Player.Hold("Fire1", 2);
 		Assert.False(first.IsAlive());
 		Assert.Equal(1, Scorer.GetCurrentScoreGroup().numHeadEvents);
 		Assert.Null(Utils.Find(first.transform, "XmasHead"));

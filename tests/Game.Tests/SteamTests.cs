@@ -15,12 +15,6 @@ public class SteamTests
 		return GuiDriver.Controls.Any(c => c.Text == text);
 	}
 
-	static void Press(string button)
-	{
-		InputDriver.Press(button);
-		Player.Frames(1);
-	}
-
 	// From the main menu: one minute of the Townhall mission at this threat level, a kill or more, up to the mission's end.
 	static void WinTownhall(int threat)
 	{
@@ -31,9 +25,9 @@ public class SteamTests
 		Assert.Contains("1 minutes", Player.Screen);
 		Player.Click("Play");
 		Player.Wait(2);
-		Press("Fire1");
+		Player.Press("Fire1");
 		Player.Wait(1);
-		Press("Fire1");
+		Player.Press("Fire1");
 		Player.Wait(9);
 		InputDriver.Hold("Fire1", 3);
 		Player.Wait(3);
@@ -63,7 +57,7 @@ public class SteamTests
 		WinTownhall(2);
 		int score = ScoreSystem.GetInstance().GetTotalScore().totalRoundScore;
 		Player.Wait(6);
-		Press("Fire1");
+		Player.Press("Fire1");
 		Player.Wait(26);
 		Assert.Equal("Score", Application.loadedLevelName);
 		Player.Click("Done");
@@ -118,7 +112,7 @@ public class SteamTests
 		Assert.Equal(SteamPlugin.SUS_ERROR, SteamPlugin.GetScoreUploadState());
 		Assert.Equal(GameState.HS_WAIT_CLICK, GameState.GetState());
 		Player.Wait(6);
-		Press("Fire1");
+		Player.Press("Fire1");
 		Player.Wait(26);
 		Player.Click("Done");
 		Player.Wait(1);
