@@ -65,10 +65,13 @@ public static class Program
 			case "screen": Console.Write(GuiDriver.Screen()); break;
 			case "click":
 			{
-				// "click TEXT #N": the Nth of the controls that match, top to bottom
-				int nth = 0, cut = arg.LastIndexOf(" #");
+				// "click TEXT #N @F": the Nth of the controls that match, top to bottom, at F (0 to 1) across its width
+				float at = 0.5f;
+				int nth = 0, cut = arg.LastIndexOf(" @");
+				if (cut > 0) { at = Number(arg.Substring(cut + 2)); arg = arg.Substring(0, cut); }
+				cut = arg.LastIndexOf(" #");
 				if (cut > 0 && int.TryParse(arg.Substring(cut + 2), out nth)) arg = arg.Substring(0, cut);
-				if (!GuiDriver.Click(arg, nth)) Console.WriteLine("[error] nothing to click: " + arg);
+				if (!GuiDriver.Click(arg, nth, at)) Console.WriteLine("[error] nothing to click: " + arg);
 				else Frames(2);
 				break;
 			}
@@ -87,7 +90,7 @@ public static class Program
 				break;
 			}
 			case "quit": return false;
-			default: Console.WriteLine("[error] commands: wait S, frames N, screen, click TEXT [#N], press NAME, hold NAME S, axis NAME V, quit"); break;
+			default: Console.WriteLine("[error] commands: wait S, frames N, screen, click TEXT [#N] [@F], press NAME, hold NAME S, axis NAME V, quit"); break;
 		}
 		return true;
 	}

@@ -201,8 +201,9 @@ namespace UnityEngine.Headless
 		public static IList<GuiControl> Controls { get { return GuiPass.last.AsReadOnly(); } }
 
 		// Clicks the topmost enabled button/toggle/slider whose text or tooltip contains text (an exact match preferred,
-		// ignoring case) and not covered by a window in front of it; with nth > 0, the nth such control top to bottom. False if none.
-		public static bool Click(string text, int nth = 0)
+		// ignoring case) and not covered by a window in front of it; with nth > 0, the nth such control top to bottom; at is the point
+		// across its width, from 0 to 1 (a slider takes the value there; the right end is its last point inside). False if none.
+		public static bool Click(string text, int nth = 0, float at = 0.5f)
 		{
 			List<GuiControl> list = GuiPass.last;
 			GuiControl best = null;
@@ -220,7 +221,8 @@ namespace UnityEngine.Headless
 			}
 			if (nth > 0) best = Sorted(all).Skip(nth - 1).FirstOrDefault();
 			if (best == null) return false;
-			ClickAt(best.ScreenRect.center.x, best.ScreenRect.center.y);
+			Rect r = best.ScreenRect;
+			ClickAt(Mathf.Min(r.x + at * r.width, r.xMax - 0.001f), r.center.y);
 			return true;
 		}
 

@@ -151,38 +151,33 @@ public class MenuTests
 	public void OptionsChangeDefaultAndSurviveARestartWithTheLanguage()
 	{
 		string prefs = Path.GetTempFileName();
-		Player.ToMainMenu(prefs);
-		PlayerPrefs.SetString("ud.preferredLanguage", "DE");
-		Player.ToMainMenu(prefs);
-		Open("Optionen");
+		Player.ToMainMenu(prefs);  // the first run's language saved
+		Open("Options");
+		Open("Change language");  // opens on the first click
+		Player.Click("HorizontalPickerNextButton", 0);
+		Open("Speichern");
+		Assert.Equal("DE", Ud.preferredLanguage);
+
 		Settings s = Persistent.GetInstance().settings;
-		Player.Click("1");
-		Player.Click("1");
+		Player.Click("1", 1, 1f);  // Y at its right end
+		Player.Click("1", 0, 0.2f);  // X
 		Player.Click("Maus invertieren");
-		Assert.Equal(2.55f, s.mouseSensX, 2);
-		Assert.Equal(2.55f, s.mouseSensY, 2);
+		Assert.Equal(1.08f, s.mouseSensX, 2);
+		Assert.Equal(5f, s.mouseSensY, 2);
 		Assert.True(s.mouseInvertedY);
 		Player.Click("Standard");
 		Assert.Equal(1f, s.mouseSensX);
 		Assert.Equal(1f, s.mouseSensY);
 		Assert.False(s.mouseInvertedY);
-		Player.Click("1");
-		Player.Click("1");
+		Player.Click("1", 0, 0.2f);
 		Player.Click("Maus invertieren");
-
-		Open("Sprache ändern");
-		Player.Click("HorizontalPickerPreviousButton", 0);
-		Open("Save");
-		Assert.Equal("EN", Ud.preferredLanguage);
-		Open("Back");
-		Assert.Contains("Start mission", Player.Screen);
+		Open("Zurück");
 
 		Player.ToMainMenu(prefs);
 		s = Persistent.GetInstance().settings;
-		Assert.Equal(2.55f, s.mouseSensX, 2);
-		Assert.Equal(2.55f, s.mouseSensY, 2);
+		Assert.Equal(1.08f, s.mouseSensX, 2);
 		Assert.True(s.mouseInvertedY);
-		Assert.Contains("Start mission", Player.Screen);
+		Assert.Contains("Mission starten", Player.Screen);
 	}
 
 	[Fact]

@@ -128,10 +128,10 @@ public static class Player
 	}
 
 	// Clicks the n-th (0 = top) enabled button whose text or tooltip is text: for look-alike buttons such as the pickers' arrows
-	// (which drop their tooltip while the select sound plays, so this waits for it).
-	public static void Click(string text, int n)
+	// (which drop their tooltip while the select sound plays, so this waits for it); at is the point across it (a slider's value).
+	public static void Click(string text, int n, float at = 0.5f)
 	{
-		Assert.True(GuiDriver.Click(text, n + 1), "no button " + n + ": " + text + "\n" + Screen);
+		Assert.True(GuiDriver.Click(text, n + 1, at), "no button " + n + ": " + text + "\n" + Screen);
 		Wait(1);
 	}
 

@@ -97,6 +97,7 @@ public class OptionsMenu : MissionBaseMenu
 		{
 			if (SGUI.Button(languageRect, Language.Get("MENU_OPTIONS_CHANGE_LANGUAGE"), GetButtonStyle()))
 			{
+				languagePopup.Reset();
 				showLanguagePopup = true;
 				PlaySelectSound();
 			}
