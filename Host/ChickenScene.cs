@@ -44,7 +44,7 @@ public static partial class Scenes
 	}
 
 	static readonly string[] BossClips = { "Land", "Shoot", "Eggs", "Die", "Die TwitchLoop" };
-	static readonly float[] BossLengths = { 1.5f, 10.5f, 6, 2, 3 };
+	static readonly float[] BossLengths = { 1.5f, 10.5f, 6, 5, 3 };
 
 	// The boss's clips (or a gun's copies of them), Land playing when it is switched on.
 	static void BossAnimation(GameObject go)

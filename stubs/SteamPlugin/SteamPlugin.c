@@ -1,6 +1,7 @@
 /* Stand-in for Steam's native plug-in (libSteamPlugin), the exports and structs that SteamPlugin.cs declares.
    Plain C, in memory for the life of the process: the best uploaded score per mission and difficulty (one local
-   player), integer stats and unlocked achievements. Requests and uploads complete on the next RunCallbacks. */
+   player), the board SCORE per difficulty as the sum of those best scores over the missions, integer stats and
+   unlocked achievements. Requests and uploads complete on the next RunCallbacks. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -84,6 +85,13 @@ void UploadScore(const char *level, int difficulty, int value)
 	Named *best = initialized ? score(level, difficulty, 1) : NULL;
 	if (!best) { uploadState = SUS_ERROR; return; }
 	if (value > best->value) best->value = value;
+	/* the board SCORE at this difficulty: the sum of the best scores over the missions */
+	Named *total = score("SCORE", difficulty, 1);
+	char suffix[16];
+	snprintf(suffix, sizeof suffix, "/%d", difficulty);
+	if (total) total->value = 0;
+	for (int i = 0; total && i < scoreCount; i++)
+		if (&scores[i] != total && strcmp(strrchr(scores[i].name, '/'), suffix) == 0) total->value += scores[i].value;
 	uploadState = SUS_UPLOAD;
 }
 

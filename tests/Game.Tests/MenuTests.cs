@@ -190,7 +190,9 @@ public class MenuTests
 		Player.Click("HorizontalPickerNextButton", 0);  // duration
 		Assert.Contains("Medium", Player.Screen);
 		Assert.Contains("20 minutes", Player.Screen);
+		Assert.Contains("$400", Player.Screen);  // the price of war, 20 a minute
 		Open("Play");
+		Assert.Equal(600, Ud.bloodMoney);
 		Assert.Equal(1200f, Persistent.playtimeLeft);
 		Assert.Equal(1200 ^ 12835122, Persistent.fps);
 		Assert.Equal(1, Ud.last_difficulty_played);

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
 
-// Steam (issue 7's jobs): a won mission's score goes up and the end waits for it, the Score scene's Done shows it on its board;
-// the board's rules as the highscore menu reads them. The Steam stand-in keeps scores for the whole test run, so each test
+// Steam (issue 7's jobs): a won mission's score goes up and the end waits for it, the Score scene's Done shows it on its board
+// and in the total score; the board's rules as the highscore menu reads them. The Steam stand-in keeps scores for the whole test run, so each test
 // uses its own mission and threat level.
 public class SteamTests
 {
@@ -65,6 +65,15 @@ public class SteamTests
 		Assert.Contains("Find my score", Player.Screen);
 		Assert.True(Shows("Townhall defence") && Shows("High"), Player.Screen);
 		Assert.True(Shows("1.") && Shows(score.ToString()), Player.Screen);
+		int sum = 0;  // the player's best at High on each mission's board
+		foreach (string mission in new[] { "TOWNHALL", "BUS", "CHICKENS", "XMASSACRE" })
+		{
+			Steam.RequestLeaderboard(mission, 2, true);
+			Player.Frames(1);
+			sum += Steam.GetLeaderboard().myScore;
+		}
+		for (int i = 0; i < 4; i++) Player.Click("HorizontalPickerNextButton", 0);
+		Assert.True(Shows("Total score") && Shows(sum.ToString()) && sum >= score, Player.Screen);
 		Player.Click("Back");
 		Player.Wait(1);
 		Assert.Equal(GameState.MENU, GameState.GetState());

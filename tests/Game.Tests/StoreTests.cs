@@ -177,7 +177,7 @@ public class StoreTests
 		db = new UserDataDatabase();
 		db.Init();
 		string all = db.GetAllData();
-		Assert.Contains("ud;bloodMoney;d;3200\n", all);  // 1000 + 700 + 150 a minute for winning at high threat
+		Assert.Contains("ud;bloodMoney;d;3000\n", all);  // 1000 - 20 a minute + 700 + 150 a minute for winning at high threat
 		Assert.Contains("ud;highest_mission_finished;d;3\n", all);
 		Assert.Contains("ud;last_difficulty_played;d;2\n", all);
 	}
