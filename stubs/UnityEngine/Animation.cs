@@ -45,9 +45,8 @@ namespace UnityEngine
 		internal float fadeTarget, fadeRate;
 
 		public float length => clip != null ? clip.length : 0;
-		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
+		public float normalizedTime { set => time = value * length; }
 		public void AddMixingTransform(Transform mix) { }
-		public void AddMixingTransform(Transform mix, bool recursive) { }
 
 		public static implicit operator bool(AnimationState s) => s != null;
 
@@ -99,12 +98,6 @@ namespace UnityEngine
 		public AnimationState this[string name] => Find(name);
 		public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
 
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			if (States != null) Add(clip, newName);
-			clips = new List<AnimationClip>(clips ?? new AnimationClip[0]) { clip }.ToArray();
-		}
-
 		public bool isPlaying { get { foreach (AnimationState s in States) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
@@ -123,7 +116,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) => CrossFade(animation, 0.3f, PlayMode.StopSameLayer);
 		public void CrossFade(string animation, float fadeLength) => CrossFade(animation, fadeLength, PlayMode.StopSameLayer);
 		// Ramps its weight to 1 and the others' (on its layer, or all) to 0 linearly over fadeLength; those reaching 0 stop.
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
@@ -142,7 +134,6 @@ namespace UnityEngine
 		public void Stop() { foreach (AnimationState s in States) s.Halt(); }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Halt(); }
 		public void Rewind() { foreach (AnimationState s in States) s.time = 0; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
 		public void SyncLayer(int layer) { }
 
 		protected internal override void EngineAwake()

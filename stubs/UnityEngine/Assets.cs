@@ -1,4 +1,4 @@
-// Stand-in for Unity 3's asset and rendering data holders (Texture, Material, Shader, Mesh, renderers, Camera, Light, GUIText, ParticleEmitter, TextAsset, AssetBundle) (headless, written from the game's callers).
+// Stand-in for Unity 3's asset and rendering data holders (Texture, Material, Shader, Mesh, renderers, Camera, GUIText, ParticleEmitter, TextAsset, AssetBundle) (headless, written from the game's callers).
 using System.Collections.Generic;
 using UnityEngine.Headless;
 
@@ -96,8 +96,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
-		public float fov { get => fieldOfView; set => fieldOfView = value; }
+		public float fov = 60;
 
 		// First enabled Camera on an active object tagged "MainCamera".
 		public static Camera main
@@ -111,8 +110,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class Light : Behaviour { }
-
 	public class GUIText : Behaviour
 	{
 		public string text = "";
@@ -121,7 +118,6 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
-		public bool enabled = true;
 		public bool emit = true;
 		public int particleCount;
 		public void Emit() => Emit(1);

@@ -10,10 +10,7 @@ namespace UnityEngine
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1;
-	}
+	public class AudioListener : Behaviour { }
 
 	public class AudioSource : Behaviour
 	{

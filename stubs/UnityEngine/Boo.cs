@@ -6,11 +6,12 @@ using System.Reflection;
 namespace Boo.Lang
 {
 	public interface ICallable { object Call(object[] args); }
+}
 
-	public static class Callable
+namespace Boo.Lang.Runtime
+{
+	public static class RuntimeServices
 	{
-		public static ICallable From(Delegate d) => d == null ? null : new DelegateCallable(d);
-
 		// Passes as many arguments as the delegate takes: extra ones dropped, missing ones null/default.
 		class DelegateCallable : ICallable
 		{
@@ -23,27 +24,21 @@ namespace Boo.Lang
 				for (int i = 0; i < a.Length; i++)
 				{
 					Type t = ps[i].ParameterType;
-					a[i] = args != null && i < args.Length ? Runtime.RuntimeServices.Coerce(args[i], t)
+					a[i] = args != null && i < args.Length ? Coerce(args[i], t)
 						: t.IsValueType ? Activator.CreateInstance(t) : null;
 				}
 				try { return d.DynamicInvoke(a); }
 				catch (TargetInvocationException e) when (e.InnerException != null) { throw e.InnerException; }
 			}
 		}
-	}
-}
 
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
 		public static int NormalizeArrayIndex(System.Array a, int i) => i < 0 ? Math.Max(0, i + a.Length) : Math.Min(i, a.Length);
 
 		public static object Coerce(object value, Type type)
 		{
 			if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
 			if (type.IsInstanceOfType(value)) return value;
-			if (type == typeof(ICallable) && value is Delegate d) return Callable.From(d);
+			if (type == typeof(ICallable) && value is Delegate d) return new DelegateCallable(d);
 			if (type.IsEnum) return Enum.ToObject(type, Convert.ToInt64(value));
 			if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(value, type);
 			MethodInfo op = FindImplicit(value.GetType(), type);
@@ -93,12 +88,10 @@ namespace UnityScript.Lang
 		}
 
 		public int length => items.Count;
-		public object this[int i] { get => items[i]; set => items[i] = value; }
+		public object this[int i] => items[i];
 		public void Add(object value) => items.Add(value);
-		public int Push(params object[] values) { items.AddRange(values); return items.Count; }
 		public void Clear() => items.Clear();
 		public void Remove(object value) => items.Remove(value);
-		public void RemoveAt(int i) => items.RemoveAt(i);
 		public IEnumerator GetEnumerator() => items.GetEnumerator();
 
 		public System.Array ToBuiltin(Type type)

@@ -24,16 +24,12 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
 		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
-		public Component[] GetComponentsInChildren(Type type) => go.GetComponentsInChildren(type);
 
 		public Animation animation => go.animation;
 		public AudioSource audio => go.audio;
 		public Rigidbody rigidbody => go.rigidbody;
-		public Collider collider => go.collider;
 		public Renderer renderer => go.renderer;
 		public Camera camera => go.camera;
-		public ParticleEmitter particleEmitter => go.particleEmitter;
-		public GUIText guiText => go.guiText;
 	}
 
 	public class Behaviour : Component
@@ -54,7 +50,6 @@ namespace UnityEngine
 			co.Advance();
 			return co;
 		}
-		public void StopAllCoroutines() => Engine.StopCoroutines(null, this);
 	}
 
 	public class YieldInstruction { }

@@ -6,11 +6,11 @@ using UnityEngine.Headless;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleCenter }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
-	public enum EventType { MouseDown, MouseUp, MouseDrag, KeyDown, KeyUp, Repaint, Layout, Used }
+	public enum EventType { MouseDown, MouseUp, Repaint, Layout, Used }
 
 	public class Event
 	{
@@ -44,11 +44,6 @@ namespace UnityEngine
 	{
 		public Color textColor = new Color(0, 0, 0, 1);
 		public Texture2D background;
-
-		internal GUIStyleState Copy()
-		{
-			return new GUIStyleState { textColor = textColor, background = background };
-		}
 	}
 
 	[Serializable]
@@ -56,36 +51,11 @@ namespace UnityEngine
 	{
 		public string name = "";
 		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
-		public GUIStyleState onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState(), onFocused = new GUIStyleState();
 		public TextAnchor alignment;
 		public int fontSize;
-		public bool wordWrap;
-
-		public GUIStyle() {}
-
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			normal = other.normal.Copy(); hover = other.hover.Copy(); active = other.active.Copy(); focused = other.focused.Copy();
-			onNormal = other.onNormal.Copy(); onHover = other.onHover.Copy(); onActive = other.onActive.Copy(); onFocused = other.onFocused.Copy();
-			alignment = other.alignment;
-			fontSize = other.fontSize;
-			wordWrap = other.wordWrap;
-		}
 
 		// Height of a text line: the font size (13 when 0, the default font) plus spacing.
 		public float lineHeight { get { return (fontSize > 0 ? fontSize : 13) + 3; } }
-
-		// A plain estimate: widest line at 0.6 font size per character, lines x lineHeight; at least the image's size.
-		public Vector2 CalcSize(GUIContent content)
-		{
-			string[] lines = (content.text ?? "").Split('\n');
-			int chars = 0;
-			foreach (string l in lines) chars = Math.Max(chars, l.Length);
-			float w = chars * (fontSize > 0 ? fontSize : 13) * 0.6f, h = lines.Length * lineHeight;
-			if (content.image != null) { w = Math.Max(w, content.image.width); h = Math.Max(h, content.image.height); }
-			return new Vector2(w, h);
-		}
 	}
 
 	// A skin is an asset (a ScriptableObject in Unity): referenced, not copied, by Instantiate.
@@ -139,20 +109,17 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style = null) { Label(position, new GUIContent(text), style); }
-		public static void Label(Rect position, Texture image, GUIStyle style = null) { Label(position, new GUIContent(image), style); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style = null) { GuiPass.Control("label", position, content, false, null, out _); }
 
 		public static void Box(Rect position, string text, GUIStyle style = null) { Box(position, new GUIContent(text), style); }
 		public static void Box(Rect position, GUIContent content, GUIStyle style = null) { GuiPass.Control("box", position, content, false, null, out _); }
 
 		public static bool Button(Rect position, string text, GUIStyle style = null) { return Button(position, new GUIContent(text), style); }
-		public static bool Button(Rect position, Texture image, GUIStyle style = null) { return Button(position, new GUIContent(image), style); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style = null)
 		{
 			return GuiPass.Control("button", position, content, true, null, out _) == GuiPass.Clicked;
 		}
 
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style = null) { return Toggle(position, value, new GUIContent(text), style); }
 		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style = null)
 		{
 			return GuiPass.Control("toggle", position, content, true, value ? "on" : "off", out _) == GuiPass.Clicked ? !value : value;

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { Registry.Wake(this); }
 		public GameObject(string name, params Type[] components) : this(name, true)
 		{
@@ -56,13 +55,11 @@ namespace UnityEngine
 			Registry.Wake(this);
 			return c;
 		}
-		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		Component AddRaw(Type type, List<Component> added)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddRaw(req, added);
+				if (GetComponent(r.m_Type0) == null) AddRaw(r.m_Type0, added);
 			if (type == typeof(Transform)) return transform;
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);

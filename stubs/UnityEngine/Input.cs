@@ -4,16 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space, DoubleQuote, Ampersand,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		World0, UpArrow, DownArrow, RightArrow, LeftArrow,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0, Mouse1, Mouse2
-	}
+	public enum KeyCode { DoubleQuote, Ampersand, Alpha1, Alpha2, Alpha3, World0 }
 
 	public static class Input
 	{
@@ -21,13 +12,9 @@ namespace UnityEngine
 		public static float GetAxisRaw(string name) => Headless.InputDriver.axes.TryGetValue(name, out float v) ? v : 0;
 		public static bool GetButton(string name) => Headless.InputDriver.now.Contains(name);
 		public static bool GetButtonDown(string name) => Headless.InputDriver.downs.Contains(name);
-		public static bool GetButtonUp(string name) => !GetButton(name) && Headless.InputDriver.before.Contains(name);
 		public static bool GetKey(string name) => GetButton(name);
 		public static bool GetKeyDown(string name) => GetButtonDown(name);
-		public static bool GetKeyUp(string name) => GetButtonUp(name);
-		public static bool GetKey(KeyCode key) => GetButton(KeyName(key));
 		public static bool GetKeyDown(KeyCode key) => GetButtonDown(KeyName(key));
-		public static bool GetKeyUp(KeyCode key) => GetButtonUp(KeyName(key));
 		// Screen coordinates (y up) from the driver's GUI position.
 		public static Vector3 mousePosition => new Vector3(Headless.InputDriver.MousePosition.x, Screen.height - Headless.InputDriver.MousePosition.y, 0);
 
@@ -38,19 +25,6 @@ namespace UnityEngine
 				case KeyCode.DoubleQuote: return "\"";
 				case KeyCode.Ampersand: return "&";
 				case KeyCode.World0: return "world 0";
-				case KeyCode.UpArrow: return "up";
-				case KeyCode.DownArrow: return "down";
-				case KeyCode.RightArrow: return "right";
-				case KeyCode.LeftArrow: return "left";
-				case KeyCode.RightShift: return "right shift";
-				case KeyCode.LeftShift: return "left shift";
-				case KeyCode.RightControl: return "right ctrl";
-				case KeyCode.LeftControl: return "left ctrl";
-				case KeyCode.RightAlt: return "right alt";
-				case KeyCode.LeftAlt: return "left alt";
-				case KeyCode.Mouse0: return "mouse 0";
-				case KeyCode.Mouse1: return "mouse 1";
-				case KeyCode.Mouse2: return "mouse 2";
 			}
 			string s = k.ToString();
 			return s.StartsWith("Alpha") ? s.Substring(5) : s.ToLowerInvariant();

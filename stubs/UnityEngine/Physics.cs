@@ -5,7 +5,7 @@ using UnityEngine.Headless;
 
 namespace UnityEngine
 {
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
+	public enum CollisionFlags { None = 0, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public struct RaycastHit
@@ -13,26 +13,19 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 	}
 
 	public class ControllerColliderHit
 	{
 		public Collider collider;
-		public Vector3 point, normal, moveDirection;
 		public GameObject gameObject => collider != null ? collider.gameObject : null;
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	// collider is null for the ground plane (y = 0).
 	public class Collision
 	{
 		public Collider collider;
-		public Rigidbody rigidbody;
-		public Vector3 relativeVelocity;
 		public GameObject gameObject => collider != null ? collider.gameObject : null;
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	// Base of every collider; shapes override bounds (world AABB) and Ray (entry distance, -1 if missed or the origin is inside).
@@ -67,15 +60,6 @@ namespace UnityEngine
 		internal override float Ray(Vector3 o, Vector3 d, out Vector3 n) => Physics.BoxRay(transform, center, size, o, d, out n);
 	}
 
-	// A mesh collider is treated as a box (center, size) in its local space.
-	public class MeshCollider : Collider
-	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-		public override Bounds bounds => Physics.BoxBounds(transform, center, size);
-		internal override float Ray(Vector3 o, Vector3 d, out Vector3 n) => Physics.BoxRay(transform, center, size, o, d, out n);
-	}
-
 	public class SphereCollider : Collider
 	{
 		public Vector3 center;
@@ -86,24 +70,6 @@ namespace UnityEngine
 		internal override float Ray(Vector3 o, Vector3 d, out Vector3 n) => Physics.SphereRay(C, R, o, d, out n);
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f, height = 2;
-		public int direction = 1;
-
-		void Ends(out Vector3 a, out Vector3 b, out float r)
-		{
-			Vector3 s = transform.lossyScale;
-			r = radius * Physics.MaxAbs(s);
-			float half = Math.Max(0, height * Math.Abs(Physics.At(s, direction)) * 0.5f - r);
-			Vector3 ax = transform.rotation * Physics.Axis(direction, half), c = transform.TransformPoint(center);
-			a = c - ax; b = c + ax;
-		}
-		public override Bounds bounds { get { Ends(out Vector3 a, out Vector3 b, out float r); return Physics.CapsuleBounds(a, b, r); } }
-		internal override float Ray(Vector3 o, Vector3 d, out Vector3 n) { Ends(out Vector3 a, out Vector3 b, out float r); return Physics.CapsuleRay(a, b, r, o, d, out n); }
-	}
-
 	// Plain wheels on flat ground (no suspension, no slip); not hit by queries or movers. Each fixed step the live wheels of a rigidbody
 	// carry it (no gravity), push it along their heading (its forward turned by steerAngle) with motorTorque / radius, turn it about its
 	// up axis by its forward speed and the largest steer angle over the wheelbase, and drop its sideways speed; rpm follows that speed.
@@ -111,7 +77,7 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public float radius = 0.5f, suspensionDistance = 0.1f;
-		public float motorTorque, brakeTorque, steerAngle;
+		public float motorTorque, steerAngle;
 		public float rpm { get; private set; }
 		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2 * radius));
 		internal override bool Solid => false;
@@ -156,11 +122,6 @@ namespace UnityEngine
 	{
 		public float height = 2, radius = 0.5f;
 		public Vector3 center;
-		CollisionFlags lastFlags;
-		Vector3 lastVelocity;
-
-		public bool isGrounded => (lastFlags & CollisionFlags.CollidedBelow) != 0;
-		public Vector3 velocity => lastVelocity;
 
 		Vector3 C => transform.TransformPoint(center);
 		public override Bounds bounds => new Bounds(C, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius));
@@ -211,15 +172,9 @@ namespace UnityEngine
 				if (!blocked) continue;
 				flags |= axis != 1 ? CollisionFlags.CollidedSides : m < 0 ? CollisionFlags.CollidedBelow : CollisionFlags.CollidedAbove;
 				if (hit < 0 || hits.Exists(h => h.collider == obstacles[hit])) continue;
-				Vector3 n = Physics.Axis(axis, m > 0 ? -1 : 1);
-				hits.Add(new ControllerColliderHit
-				{
-					collider = obstacles[hit], normal = n, point = me.center - Vector3.Scale(n, me.extents), moveDirection = motion.normalized
-				});
+				hits.Add(new ControllerColliderHit { collider = obstacles[hit] });
 			}
 			transform.position = transform.position + done;
-			lastFlags = flags;
-			lastVelocity = Time.deltaTime > 0 ? done / Time.deltaTime : Vector3.zero;
 			foreach (ControllerColliderHit h in hits) Registry.SendMessage(gameObject, "OnControllerColliderHit", h);
 			return flags;
 		}
@@ -227,8 +182,8 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity, centerOfMass;
-		public float mass = 1, drag, angularDrag = 0.05f;
+		public Vector3 velocity, centerOfMass;
+		public float mass = 1, drag;
 		public bool useGravity = true, isKinematic, freezeRotation, detectCollisions = true;
 		bool sleeping;
 		internal bool onWheels;
@@ -258,9 +213,8 @@ namespace UnityEngine
 			AddForce((p - (explosionPosition - Vector3.up * upwardsModifier)).normalized * (explosionForce * k), ForceMode.Force);
 		}
 
-		public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+		public void Sleep() { sleeping = true; velocity = Vector3.zero; }
 		public void WakeUp() => sleeping = false;
-		public bool IsSleeping() => sleeping;
 
 		// Gravity, drag, then a swept move of the union of its colliders' AABBs; the first hit (collider or ground y = 0) stops it.
 		// Without detectCollisions only the ground stops it, silently.
@@ -306,11 +260,10 @@ namespace UnityEngine
 			{
 				var other = hit as Collider;
 				Rigidbody orb = other != null ? other.attachedRigidbody : null;
-				Vector3 rel = velocity - (orb != null ? orb.velocity : Vector3.zero);
-				Registry.SendMessage(gameObject, "OnCollisionEnter", new Collision { collider = other, rigidbody = orb, relativeVelocity = rel });
+				Registry.SendMessage(gameObject, "OnCollisionEnter", new Collision { collider = other });
 				if (other != null)
 				{
-					var back2 = new Collision { collider = own[0], rigidbody = this, relativeVelocity = -rel };
+					var back2 = new Collision { collider = own[0] };
 					Registry.SendMessage(other.gameObject, "OnCollisionEnter", back2);
 					if (orb != null && orb.gameObject != other.gameObject) Registry.SendMessage(orb.gameObject, "OnCollisionEnter", back2);
 				}
@@ -494,14 +447,6 @@ namespace UnityEngine
 			if (t < 0) return -1;
 			n = (o + d * t - c).normalized;
 			return t;
-		}
-
-		internal static Bounds CapsuleBounds(Vector3 a, Vector3 b, float r)
-		{
-			var bb = new Bounds((a + b) * 0.5f, Vector3.zero);
-			bb.min = Vector3.Min(a, b) - Vector3.one * r;
-			bb.max = Vector3.Max(a, b) + Vector3.one * r;
-			return bb;
 		}
 
 		// The capsule is the union of its body and two end spheres: the first entry is the earliest entry into any of them.

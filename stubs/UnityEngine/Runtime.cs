@@ -15,34 +15,28 @@ namespace UnityEngine
 		public static float timeScale = 1;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad => time - levelStart;
 		internal static float levelStart;
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 		}
 		internal static void Reset()
 		{
-			deltaTime = time = realtimeSinceStartup = levelStart = 0;
+			deltaTime = time = levelStart = 0;
 			frameCount = 0;
 			timeScale = 1;
 		}
 	}
-
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WindowsEditor }
 
 	public static class Application
 	{
 		public static string dataPath = "Data";
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isEditor => false;
-		public static bool isWebPlayer => false;
-		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
 
 		// Applied at the start of the next frame.
 		public static void LoadLevel(string name)
@@ -62,14 +56,14 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int refreshRate;
 	}
 
 	public static class Screen
 	{
 		public static int width = 1024, height = 640;
-		public static bool lockCursor, showCursor = true;
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+		public static bool lockCursor;
+		public static Resolution currentResolution => new Resolution { refreshRate = 60 };
 	}
 
 	public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
@@ -102,7 +96,6 @@ namespace UnityEngine
 
 	public static class Gizmos
 	{
-		public static Color color;
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 
@@ -114,7 +107,6 @@ namespace UnityEngine
 
 		public static string FilePath
 		{
-			get => filePath;
 			set
 			{
 				filePath = value;
@@ -131,18 +123,12 @@ namespace UnityEngine
 			}
 		}
 
-		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0);
 		public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) { values[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { values[key] = value; Save(); }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; Save(); }
-		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) { values.Remove(key); Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 
 		public static void Save()
 		{

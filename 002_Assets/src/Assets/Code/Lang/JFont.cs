@@ -9,7 +9,6 @@ public class JFont
 	public int lineHeight;
 
 	private Dictionary<int, int> advances = new Dictionary<int, int>();
-	private Dictionary<long, int> kernings = new Dictionary<long, int>();
 
 	public JFont(string fnt, Texture2D page)
 	{
@@ -27,15 +26,8 @@ public class JFont
 				lineHeight = values["lineHeight"];
 			else if (tokens[0] == "char")
 				advances[values["id"]] = values["xadvance"];
-			else if (tokens[0] == "kerning")
-				kernings[KerningKey(values["first"], values["second"])] = values["amount"];
 		}
 		if (lineHeight <= 0) throw new Exception("Font has no common lineHeight");
-	}
-
-	private static long KerningKey(int first, int second)
-	{
-		return ((long)first << 32) | (uint)second;
 	}
 
 	// Advance of one character; a missing glyph is drawn as '?'.
@@ -50,11 +42,8 @@ public class JFont
 	public float GetWidth(string line)
 	{
 		float width = 0;
-		for (int i = 0; i < line.Length; i++) {
+		for (int i = 0; i < line.Length; i++)
 			width += Advance(line[i]);
-			int k;
-			if (i > 0 && kernings.TryGetValue(KerningKey(line[i - 1], line[i]), out k)) width += k;
-		}
 		return width;
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang;
 using UnityEngine;
 
 // The character: rows of skins, outfits, helmets and accessories to buy and equip, and a turnable preview.
@@ -178,11 +177,11 @@ public class CharacterMenu : MissionBaseMenu
 				itemLists[i].Add(CreateCell(ROW_TYPES[i], null, null, null));
 
 			rows[i] = new HorizontalRow(itemLists[i], GetCellsVisible(i), characterMenuConfig.previousButtonStyle, characterMenuConfig.nextButtonStyle, characterMenuConfig.previousButtonStyleDisabled, characterMenuConfig.nextButtonStyleDisabled);
-			rows[i].SetClickedCallback(Callable.From(new Action<BuyableCell>(HandleClickedItem)));
+			rows[i].SetClickedCallback(HandleClickedItem);
 			// single cell rows select what they scroll to
 			if (GetCellsVisible(i) == 1)
 			{
-				rows[i].SetSelectedCallback(Callable.From(new Action<BuyableCell>(HandleSelectedItem)));
+				rows[i].SetSelectedCallback(HandleSelectedItem);
 				UnityScript.Lang.Array equipped = UserData.GetInstance().GetEquippedOutfitNames(ROW_TYPES[i]);
 				if (equipped.length > 0)
 					rows[i].SetScrollPosition((string)equipped[0]);

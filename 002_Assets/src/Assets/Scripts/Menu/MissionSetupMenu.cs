@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang;
 using UnityEngine;
 
 // Mission set-up: mission (Steam), threat level and duration, cost and reward; Play starts the game.
@@ -95,7 +94,7 @@ public class MissionSetupMenu : MissionBaseMenu
 			}
 			missionPicker = new HorizontalTextPicker((TextPickerOption[])options.ToBuiltin(typeof(TextPickerOption)), selectedMission,
 				cfg.previousPickerButtonStyle, cfg.nextPickerButtonStyle, cfg.previousPickerButtonStyleDisabled, cfg.nextPickerButtonStyleDisabled);
-			missionPicker.SetPickedOptionCallback(Callable.From(new Action<string>(HandlePickedMission)));
+			missionPicker.SetPickedOptionCallback(HandlePickedMission);
 		}
 
 		// threat levels: option i is difficulty i, unlocked by the player's level
