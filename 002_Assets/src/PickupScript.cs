@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// On a pickup (tag Pickup, with a collider): the player takes it on contact (ThirdPersonController.OnControllerColliderHit).
 [Serializable]
 public class PickupScript : MonoBehaviour {
 	public PickupType pickupType;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-// Leaderboards, stats and achievements through Steam's native plug-in (SteamPlugin).
 [Serializable]
 public class PlatformPluginSteam : PlatformPlugin {
 	public override void RequestLeaderboard(String level, int difficulty, bool global) {

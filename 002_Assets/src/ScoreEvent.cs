@@ -1,9 +1,9 @@
-// KILL and HEADSHOT (raised by EnemyScript) are the same events as BODY and HEAD (counted by ScoreSystem).
 public enum ScoreEvent {
 	NONE,
 	BODY,
 	HEAD,
 	EXPLODE,
+	// raised by EnemyScript; the same events as BODY and HEAD, which ScoreSystem counts
 	KILL = BODY,
 	HEADSHOT = HEAD
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// Asks before hollow points are converted into blood money (drawn by CreditsPopup).
 [Serializable]
 public class CreditsConversionConfirmPopup
 {

@@ -1,5 +1,5 @@
-// Threat levels, lowest first: the value indexes every per-difficulty array (GlobalSettings, WeaponDefinition).
 public enum Difficulty {
+	// lowest first: the value indexes every per-difficulty array (GlobalSettings, WeaponDefinition)
 	LOW,
 	MEDIUM,
 	HIGH,

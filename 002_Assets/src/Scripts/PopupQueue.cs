@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-// The popups waiting to be shown, one at a time; kept across scene loads.
 [System.Serializable]
 public class PopupQueue {
 	private static PopupQueue instance;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-// The player's options, kept in PlayerPrefs.
 [System.Serializable]
 public class Settings {
 	public float mouseSensX = 1.0f;

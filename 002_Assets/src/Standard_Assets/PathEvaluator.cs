@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 
-// Walks an enemy along its path's nodes (from node 1; node 0 is the spawn point), then to the town hall door.
-// At the door an Exploder explodes and the others shoot the door; with no door the enemy vanishes at the path's end.
 public class PathEvaluator {
 	static float doorRadius = 3;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-// One authored wave (WaveSpawner.waves), or the spawner's running list of the enemies it has sent (GetWave).
 [System.Serializable]
 public class Wave {
 	public EnemyType[] enemies;		// sent in this order

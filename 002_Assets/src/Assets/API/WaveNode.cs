@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-// Optional on a path node: what the bus does when it reaches the node.
 [System.Serializable]
 public class WaveNode : MonoBehaviour {
 	public BehaviourType nodeType = BehaviourType.TRIGGER_PATH;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-// The root of a path: its child objects, in hierarchy order, are the nodes. Node 0 is the spawn point.
 [System.Serializable]
 public class WavePath : MonoBehaviour {
 	private GameObject[] nodes;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-// Sends the enemies: the authored waves in WAVES and ENDLESS mode, a wave along a given path on the bus's request in TRIGGERS mode.
 [System.Serializable]
 public class WaveSpawner : MonoBehaviour {
 	public Wave[] waves;		// WAVES/ENDLESS: in order; after the last one it is repeated until the round ends

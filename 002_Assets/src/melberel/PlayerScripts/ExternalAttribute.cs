@@ -1,5 +1,4 @@
 using System;
 
-// The game's own marker on ThirdPersonController; it carries nothing.
 public class ExternalAttribute : Attribute {
 }

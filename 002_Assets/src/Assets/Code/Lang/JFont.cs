@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// A bitmap font from an AngelCode BMFont text file (.fnt) and its page texture; gives text dimensions.
 [Serializable]
 public class JFont
 {

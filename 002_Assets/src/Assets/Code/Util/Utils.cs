@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-// Static helpers shared by the scripts.
 [Serializable]
 public class Utils
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// The character: rows of skins, outfits, helmets and accessories to buy and equip, and a turnable preview.
 [Serializable]
 public class CharacterMenu : MissionBaseMenu
 {

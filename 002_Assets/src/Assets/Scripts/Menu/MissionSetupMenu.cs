@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// Mission set-up: mission (Steam), threat level and duration, cost and reward; Play starts the game.
 [Serializable]
 public class MissionSetupMenu : MissionBaseMenu
 {

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-// The options window: mouse sensitivity, invert mouse, language, defaults. Used by MainMenu and IngameMenu
-// (in game the time scale is 0, so nothing here depends on Time).
 [Serializable]
 public class OptionsMenu : MissionBaseMenu
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// A bar (e.g. XP or a weapon stat) filled to the share of value between min and max.
 [Serializable]
 public class PercentageBar {
 	private float min;

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-// Localized GUI text in the language's bitmap font. The text goes to the GUI control itself; buttons and toggles
-// also carry it as their tooltip, which the menus compare for their hover sounds.
 [Serializable]
 public class SGUI
 {
@@ -18,6 +16,7 @@ public class SGUI
 		GUI.Label(rect, text, style);
 	}
 
+	// buttons and toggles also carry their text as the tooltip, which the menus compare for their hover sounds
 	public static bool Button(Rect rect, string text, GUIStyle style)
 	{
 		return GUI.Button(rect, new GUIContent(text, text), style);

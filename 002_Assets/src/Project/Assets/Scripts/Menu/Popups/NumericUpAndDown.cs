@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// Picks one of a fixed list of numbers with an up and a down button (e.g. the ammo amount to buy).
 [Serializable]
 public class NumericUpAndDown {
 	private int[] values;

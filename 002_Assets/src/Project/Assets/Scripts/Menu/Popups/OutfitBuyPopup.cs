@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// Buys a skin, outfit, helmet or accessory (opened by CharacterMenu).
 [Serializable]
 public class OutfitBuyPopup : ItemBuyPopup
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// The Steam build's local server: keeps the player's data in PlayerPrefs and answers
-// in the settings line protocol that NetworkClient.ParseSettings reads.
 [System.Serializable]
 public class UserDataDatabase
 {
