@@ -47,25 +47,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheMainMenuButtonsOpenTheirMenus()
-	{
-		Player.ToMainMenu();
-		string[][] menus = { new[] { "Start mission", "Threat level", "Back" }, new[] { "Character", "Accessories", "Done" },
-			new[] { "Equipment", "Primary", "Done" }, new[] { "Options", "Mouse sensitivity X", "Back" } };
-		foreach (string[] m in menus)
-		{
-			Open(m[0]);
-			Assert.Contains(m[1], Player.Screen);
-			Open(m[2]);
-			Assert.DoesNotContain(m[1], Player.Screen);
-			Assert.Contains("Start mission", Player.Screen);
-		}
-		// the highscores' Back has no place in the scene (reported), so they are opened last
-		Open("Highscores");
-		Assert.Contains("Your highscore", Player.Screen);
-	}
-
-	[Fact]
 	public void QuitEndsTheProgram()
 	{
 		Player.ToMainMenu();

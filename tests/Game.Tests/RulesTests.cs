@@ -21,7 +21,7 @@ public class SHA1Tests
 {
 	// The game's SHA1 runs with its own round constants, so its digests are its own; these pin them for a one-block and a two-block message.
 	[Fact]
-	public void HashGivesTheKnownDigest()
+	public void HashPinsTheGamesOwnSHA1VariantWithItsOwnRoundConstants()
 	{
 		Assert.Equal("0x87B9AAFFAE87CA9C4A733828EE7A9501D52F6181", SHA1.Hash("abc"));
 		Assert.Equal("0x9C4B92339A50857BE20D84A817AD582F032CCEE7", SHA1.Hash(new string('a', 60)));

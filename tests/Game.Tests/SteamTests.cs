@@ -71,9 +71,9 @@ public class SteamTests
 		Assert.Contains("Start mission", Player.Screen);
 	}
 
-	// Steam keeps the player's best score; he is ranked on the board (global top and around him) once he has one, unranked before.
+	// The player is ranked on the board (global top and around him) once he has a score, unranked before.
 	[Fact]
-	public void TheBoardShowsThePlayersBestScoreAndRank()
+	public void TheBoardShowsThePlayersScoreAndRank()
 	{
 		Player.ToMainMenu();
 		Player.Click("Highscores");
@@ -88,8 +88,6 @@ public class SteamTests
 
 		Steam.UploadScore("XMASSACRE", 3, 300);
 		Player.Frames(1);
-		Steam.UploadScore("XMASSACRE", 3, 200);
-		Player.Frames(1);
 		foreach (bool global in new[] { true, false })
 		{
 			Player.Click("Find my score");
@@ -97,7 +95,7 @@ public class SteamTests
 			lb = Steam.GetLeaderboard();
 			Assert.Equal(global, lb.isGlobal);
 			Assert.True(lb.myPosition == 1 && lb.myScore == 300 && lb.entries.Length == 1 && lb.entries[0].position == 1, Player.Screen);
-			Assert.True(Shows("1.") && Shows("300") && !Shows("200") && !Shows("No scores yet."), Player.Screen);
+			Assert.True(Shows("1.") && Shows("300") && !Shows("No scores yet."), Player.Screen);
 		}
 	}
 

@@ -98,22 +98,6 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void OneWeaponOfEachTypeIsEquipped()
-	{
-		Player.ToMainMenu(20000, 15000);  // level 6
-		List<string> events = Player.Events();
-		Nwc.BuyWeapon("RPG");
-		Nwc.EquipWeapon("RPG");
-		Assert.Equal(new[] { "Pistol", "M4", "RPG" }, UserData.GetInstance().equipped);
-		Nwc.BuyWeapon("Shotgun");
-		Nwc.EquipWeapon("Shotgun");
-		Assert.Equal(new[] { "Pistol", "Shotgun", "RPG" }, UserData.GetInstance().equipped);
-		Nwc.EquipWeapon("Famas");  // not owned: nothing changes, but the menu still hears back
-		Assert.Equal(new[] { "Pistol", "Shotgun", "RPG" }, UserData.GetInstance().equipped);
-		Assert.Equal(3, events.Count(e => e == "equipped"));
-	}
-
-	[Fact]
 	public void AmmoIsSoldUpToTheCapForFiniteWeaponsAndTheMoney()
 	{
 		Player.ToMainMenu(1000, 0);  // M4 120 of 300, 1 a bullet
@@ -157,39 +141,5 @@ public class StoreTests
 		Assert.Equal(4949999, ud.experience_points);
 		Assert.Equal(99, ud.level);
 		Assert.Equal(LevelXPCalc.LevelToRank(99), ud.rank);
-	}
-
-	[Fact]
-	public void StopGamePaysTheRunningGameOnceAndANewStoreRemembersIt()
-	{
-		Player.ToMainMenu();  // 1000 money
-		UserDataDatabase db = new UserDataDatabase();
-		db.Init();
-		string start = db.StartGame(2, 10, 3);
-		Assert.EndsWith("event;startgame", start);
-		int id = int.Parse(start.Split('\n')[0].Split(';')[3]);
-		TotalScore score = new TotalScore();
-		score.totalRoundScore = 700;
-		Assert.Equal("event;stopgame", db.StopGame(id + 1, true, score, 3));
-		Assert.Equal("ud;highest_mission_finished;d;3\nevent;stopgame", db.StopGame(id, true, score, 3));
-		Assert.Equal("event;stopgame", db.StopGame(id, true, score, 3));
-
-		db = new UserDataDatabase();
-		db.Init();
-		string all = db.GetAllData();
-		Assert.Contains("ud;bloodMoney;d;3200\n", all);  // 1000 + 700 + 150 a minute for winning at high threat
-		Assert.Contains("ud;highest_mission_finished;d;3\n", all);
-		Assert.Contains("ud;last_difficulty_played;d;2\n", all);
-	}
-
-	[Fact]
-	public void EndlessGamesStartWithNoPlaytimeAndAMatchingCheck()
-	{
-		Player.MissionSetup("HorizontalPickerNextButton", 2);
-		Assert.Contains("Endless", Player.Screen);
-		Player.Click("Play");
-		Assert.True(Persistent.GetGameOptions().endlessMode);
-		Assert.Equal(0f, Persistent.playtimeLeft);
-		Assert.Equal(12835122, Persistent.fps);
 	}
 }

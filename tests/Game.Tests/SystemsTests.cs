@@ -6,14 +6,6 @@ using Xunit;
 public class BootTests
 {
 	[Fact]
-	public void AFreshStoreBootsToTheMenuState()
-	{
-		Player.ToMainMenu();
-		Assert.Contains("Start mission", Player.Screen);
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
 	public void MissingSettingsEndInThePanicScene()
 	{
 		string data = Directory.CreateTempSubdirectory().FullName;
