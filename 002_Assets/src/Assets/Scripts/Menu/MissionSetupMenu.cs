@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using Boo.Lang;
 using UnityEngine;
 
-// Mission set-up: mission (Steam), threat level and duration, cost and reward; Play starts the game.
 [Serializable]
 public class MissionSetupMenu : MissionBaseMenu
 {
@@ -95,7 +93,7 @@ public class MissionSetupMenu : MissionBaseMenu
 			}
 			missionPicker = new HorizontalTextPicker((TextPickerOption[])options.ToBuiltin(typeof(TextPickerOption)), selectedMission,
 				cfg.previousPickerButtonStyle, cfg.nextPickerButtonStyle, cfg.previousPickerButtonStyleDisabled, cfg.nextPickerButtonStyleDisabled);
-			missionPicker.SetPickedOptionCallback(Callable.From(new Action<string>(HandlePickedMission)));
+			missionPicker.SetPickedOptionCallback(HandlePickedMission);
 		}
 
 		// threat levels: option i is difficulty i, unlocked by the player's level
