@@ -73,7 +73,7 @@ public class SteamTests
 			sum += Steam.GetLeaderboard().myScore;
 		}
 		for (int i = 0; i < 4; i++) Player.Click("HorizontalPickerNextButton", 0);
-		Assert.True(Shows("Total score") && Shows(sum.ToString()) && sum >= score, Player.Screen);
+		Assert.True(Shows("Total score") && Shows(Utils.NumberToString(sum)) && sum >= score, Player.Screen);
 		Player.Click("Back");
 		Player.Wait(1);
 		Assert.Equal(GameState.MENU, GameState.GetState());
