@@ -87,11 +87,13 @@ void UploadScore(const char *level, int difficulty, int value)
 	if (value > best->value) best->value = value;
 	/* the board SCORE at this difficulty: the sum of the best scores over the missions */
 	Named *total = score("SCORE", difficulty, 1);
-	char suffix[16];
-	snprintf(suffix, sizeof suffix, "/%d", difficulty);
-	if (total) total->value = 0;
-	for (int i = 0; total && i < scoreCount; i++)
-		if (&scores[i] != total && strcmp(strrchr(scores[i].name, '/'), suffix) == 0) total->value += scores[i].value;
+	if (total) {
+		char suffix[16];
+		snprintf(suffix, sizeof suffix, "/%d", difficulty);
+		total->value = 0;
+		for (int i = 0; i < scoreCount; i++)
+			if (&scores[i] != total && strcmp(strrchr(scores[i].name, '/'), suffix) == 0) total->value += scores[i].value;
+	}
 	uploadState = SUS_UPLOAD;
 }
 

@@ -4,8 +4,8 @@ using UnityEngine.Headless;
 using Xunit;
 
 // Steam (issue 7's jobs): a won mission's score goes up and the end waits for it, the Score scene's Done shows it on its board
-// and in the total score; the board's rules as the highscore menu reads them. The Steam stand-in keeps scores for the whole test run, so each test
-// uses its own mission and threat level.
+// and in the total score; the board's rules as the highscore menu reads them. The Steam stand-in keeps scores for the whole
+// test run, so each test uses its own mission and threat level.
 public class SteamTests
 {
 	static PlatformPlugin Steam { get { return Persistent.GetPlatformPlugin(); } }
