@@ -19,11 +19,11 @@ public class LevelXPCalcTests
 
 public class SHA1Tests
 {
-	// The game's SHA1 runs with its own round constants, so its digests are its own; these pin them for a one-block and a two-block message.
+	// The standard SHA-1 digests of a one-block and a two-block message.
 	[Fact]
-	public void HashPinsTheGamesOwnSHA1VariantWithItsOwnRoundConstants()
+	public void HashGivesTheStandardSHA1Digests()
 	{
-		Assert.Equal("0x87B9AAFFAE87CA9C4A733828EE7A9501D52F6181", SHA1.Hash("abc"));
-		Assert.Equal("0x9C4B92339A50857BE20D84A817AD582F032CCEE7", SHA1.Hash(new string('a', 60)));
+		Assert.Equal("0xA9993E364706816ABA3E25717850C26C9CD0D89D", SHA1.Hash("abc"));
+		Assert.Equal("0x13D956033D9AF449BFE2C4EF78C17C20469C4BF1", SHA1.Hash(new string('a', 60)));
 	}
 }

@@ -77,7 +77,7 @@ public class SHA1
 
     private static byte[] Hash1(int n, byte[] m)
     {
-        uint[] K = { 0x7360ad11, 0x83f07b35, 0xcce664cc, 0xd1d68950 };
+        uint[] K = { 0x5a827999, 0x6ed9eba1, 0x8f1bbcdc, 0xca62c1d6 };
 
         uint a, b, c, d, e, tmp;
         uint[] H = new uint[5];
