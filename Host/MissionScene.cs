@@ -57,7 +57,7 @@ public static partial class Scenes
 	}
 
 	// The town hall at pos: the door (tag TownhallDoor, a collider) beside Target1-6 (where the enemies go as barricades fall),
-	// /LevelData/TownHallDoor switching 6 barricade meshes, and the door's damage textures; sets the initializer's configs.
+	// /LevelData/TownHallDoor switching 6 barricade meshes, and the door's own and damage textures; sets the initializer's configs.
 	public static Transform TownHall(GameInitializerScript init, Vector3 pos)
 	{
 		Transform hall = Obj("TownHall").transform;
@@ -77,6 +77,8 @@ public static partial class Scenes
 		hall.position = levelData.transform.position = pos;  // children keep their places relative to their parents
 
 		init.townhallConfig.explodeTownhallPrefab = Effect("TownhallExplosion");
+		door.renderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
+		door.renderer.sharedMaterial.mainTexture = Art.Tex("townhallDoor");
 		init.townhallConfig.texturedTownhallDoorObject = door;
 		init.townhallConfig.townhallDamageTextures = new Texture2D[5];
 		for (int i = 0; i < 5; i++) init.townhallConfig.townhallDamageTextures[i] = Art.Tex("townhallDamage" + (i + 1));

@@ -382,7 +382,7 @@ public class ScoreSystem : MonoBehaviour {
 			currentScoreGroup.timer += Time.deltaTime;
 			alpha = currentScoreGroup.timer - scoreTimeout;
 			if (alpha < scoreFadeout)
-				currentScoreGroup.alpha = (1 - alpha) / scoreFadeout;
+				currentScoreGroup.alpha = 1 - alpha / scoreFadeout;
 			else
 				currentScoreGroup.alpha = 0;
 		}
@@ -395,7 +395,7 @@ public class ScoreSystem : MonoBehaviour {
 			scorePair.timer += Time.deltaTime;
 			alpha = scorePair.timer - scorePairTimeout;
 			if (alpha < scorePairFadeout) {
-				scorePair.alpha = (1 - alpha) / scorePairFadeout;
+				scorePair.alpha = 1 - alpha / scorePairFadeout;
 				int amount = checked((int)(UnityEngine.Time.deltaTime * scorePair.rollScoreSpeed));
 				score = checked(score + amount);
 				scorePair.rollScoreTotal = checked(scorePair.rollScoreTotal + amount);

@@ -22,14 +22,15 @@ namespace UnityEngine
 		public float length;
 		public float frameRate = 30;
 		public WrapMode wrapMode;
-		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+		readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
+		public AnimationEvent[] events { get { return eventList.ToArray(); } }
 
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 
 		public void AddEvent(AnimationEvent evt)
 		{
-			events.Add(evt);
-			events.Sort((a, b) => a.time.CompareTo(b.time));
+			eventList.Add(evt);
+			eventList.Sort((a, b) => a.time.CompareTo(b.time));
 		}
 	}
 
@@ -182,7 +183,7 @@ namespace UnityEngine
 		// Events whose time the state crossed in [prev, cur) (forward; the end included when a Once state ends), each loop for Loop.
 		void Fire(AnimationState s, float prev, float cur, float len, bool loop, bool ending)
 		{
-			foreach (AnimationEvent e in s.clip.events.ToArray())
+			foreach (AnimationEvent e in s.clip.events)
 			{
 				if (loop && len > 0 && cur > prev)
 				{

@@ -289,10 +289,10 @@ namespace UnityEngine
 		static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>();
 
 		// Closest enabled non-trigger collider (on an active object, layer in mask) hit by the ray; colliders holding the origin are skipped.
-		// A miss leaves hitInfo as the caller had it (as Unity's native call does; the game presets distance = -1 to detect misses).
+		// A miss sets hitInfo to an empty hit.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			System.Runtime.CompilerServices.Unsafe.SkipInit(out hitInfo);
+			hitInfo = new RaycastHit();
 			Vector3 d = direction.normalized;
 			if (d.sqrMagnitude == 0) return false;
 			RaycastHit best = new RaycastHit();

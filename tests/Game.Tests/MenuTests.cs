@@ -71,6 +71,7 @@ public class MenuTests
 		Assert.Equal(new[] { "Pistol", "M4" }, Ud.equipped);
 		Player.Click("M4");
 		Open("Buy ammo");
+		Assert.Contains("button  \"Buy ammo\"  [disabled]", Player.Screen);  // behind the popup
 		Open("Buy");  // one clip
 		Assert.Equal(150, Ud.GetWeaponUserDataByName("M4").ammo);
 		Assert.Equal(470, Ud.bloodMoney);

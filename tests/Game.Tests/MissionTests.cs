@@ -22,6 +22,12 @@ public class MissionTests
 		return ((GameObjectSwitcher) GameObject.Find("/LevelData/TownHallDoor").GetComponent(typeof(GameObjectSwitcher))).GetEnabledGameObject().name;
 	}
 
+	// The texture that the town hall's door shows (its own, or townhallDamage1 ... 5).
+	static string DoorTexture()
+	{
+		return GameObject.Find("/TownHall/Door").renderer.material.mainTexture.name;
+	}
+
 	[Fact]
 	public void AKillInFrontScoresItsBucketsAndPaysXP()
 	{
@@ -187,8 +193,9 @@ public class MissionTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	// FLSystem's door: its hit points, then a barricade falls (six meshes); repairs put one back with full hit points; with the last one
-	// fallen, hits kill civilians (civilianMaxHP each) and exploders kill exploderCivilianKills; none left loses the round.
+	// FLSystem's door: its hit points, then a barricade falls (six meshes, and a damage texture); repairs put one back with full hit points
+	// and the texture before; with the last one fallen, hits kill civilians (civilianMaxHP each) and exploders kill exploderCivilianKills;
+	// none left loses the round.
 	[Fact]
 	public void DoorDamageBlowsBarricadesThenCostsCivilians()
 	{
@@ -198,8 +205,10 @@ public class MissionTests
 		Assert.Equal("Barricade0", Barricade());
 		Sys.HitDoor(1);
 		Assert.Equal("Barricade1", Barricade());
+		Assert.Equal("townhallDamage1", DoorTexture());
 		Sys.RepairTownHallDoor();
 		Assert.Equal("Barricade0", Barricade());
+		Assert.Equal("townhallDoor", DoorTexture());
 		Sys.HitDoor(999);
 		Assert.True(Sys.IsTownHallUndamaged());
 		for (int i = 0; i < 5; i++) Sys.ExploderReachedDoor(Vector3.zero);
@@ -268,19 +277,25 @@ public class MissionTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	// Weapon and PlayerWeaponSystem by the keys: Fire1 shoots from the clip, r reloads from the ammo, a reload or switch blocks the gun
-	// for its time, an empty gun clicks; 1/2/3 pick the primary, secondary and special weapon; the pistol's ammo never ends.
+	// Weapon and PlayerWeaponSystem by the keys: Fire1 shoots from the clip (at the sky too), r reloads from the ammo (a hit then, ranked
+	// below the reload, plays no hit animation), a reload or switch blocks the gun for its time, an empty gun clicks; 1/2/3 pick the
+	// primary, secondary and special weapon; the pistol's ammo never ends.
 	[Fact]
 	public void WeaponsShootReloadRunDryAndSwitchByTheKeys()
 	{
 		Player.Boot("Townhall");
 		Player.Wait(1.5f);
-		Player.Axis("Mouse Y", -20, Player.Frame);  // at the ground
+		Player.Axis("Mouse Y", 20, Player.Frame);  // at the open sky: the shot hits nothing
 		Player.Press("Fire1");
 		Player.Wait(0.2f);
-		Assert.Equal(new[] { 29, 90 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
+		Player.Axis("Mouse Y", -40, Player.Frame);  // at the ground
+		Player.Press("Fire1");
+		Player.Wait(0.2f);
+		Assert.Equal(new[] { 28, 90 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
 		Player.Press("r");
-		Assert.Equal(new[] { 30, 89 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
+		Assert.Equal(new[] { 30, 88 }, new[] { Gun.GetClipAmmo(), Gun.GetAmmo() });
+		Sys.GetPlayerController().ApplyDamage(Sys.GetPlayer().transform.position, 1);  // from straight on: HitRight
+		Assert.False(Sys.GetPlayer().transform.Find("PlayerCharacterFBX").animation.IsPlaying("HitRight"));
 		Player.Wait(1.8f);
 		Player.Press("Fire1");  // still reloading (2 s)
 		Assert.Equal(30, Gun.GetClipAmmo());
@@ -309,6 +324,24 @@ public class MissionTests
 		Gun.SetClipAmmo(0);
 		Player.Press("r");
 		Assert.Equal(12, Gun.GetClipAmmo());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// FLSystem.CallAirSupport, as the radio calls it: each bomber drops its three bombs (its clip's events, added by the first bomber).
+	[Fact]
+	public void EachBomberDropsThreeBombs()
+	{
+		Player.Boot("Townhall");
+		Player.Wait(1.5f);
+		GameObject target = new GameObject("RadioTarget");
+		target.transform.position = new Vector3(30, 10, -20);
+		for (int bomber = 0; bomber < 2; bomber++)
+		{
+			Sys.CallAirSupport(target.transform);
+			Player.Wait(4);
+			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType(typeof(FadeOutPrefab)).Count(f => f.name == "AirraidExplosion(Clone)"));
+			Player.Wait(4);
+		}
 		Assert.Empty(Engine.Exceptions);
 	}
 

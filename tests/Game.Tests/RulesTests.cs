@@ -9,6 +9,7 @@ public class LevelXPCalcTests
 		Assert.Equal(1UL, LevelXPCalc.XPToLevel(999));
 		Assert.Equal(2UL, LevelXPCalc.XPToLevel(1000));
 		Assert.Equal(99UL, LevelXPCalc.XPToLevel(4949999));
+		Assert.Equal(99UL, LevelXPCalc.XPToLevel(4950000));  // past the table: the top level
 		Assert.Equal(1000UL, LevelXPCalc.LevelToXP(1));
 		Assert.Equal(4950000UL, LevelXPCalc.LevelToXP(99));
 		Assert.Equal("PRIVATE", LevelXPCalc.LevelToRank(1));

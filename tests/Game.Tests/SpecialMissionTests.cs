@@ -180,11 +180,12 @@ public class SpecialMissionTests
 		{
 			InputDriver.Hold("Fire1", 25);
 			while (Sys.GetEndSequenceMode() == FLSystem.ESM_INGAME && Time.time < 40) Player.Frames(1);
+			Player.Wait(1);
 		});
 		Assert.False(script.IsAlive());
 		Assert.Equal(FLSystem.ESM_WON, Sys.GetEndSequenceMode());
 		Assert.Equal("Die TwitchLoop", boss.animation.clip.name);
-		Assert.Contains(Achievement + "CHICKEN", said);
+		Assert.Single(said.Split('\n'), l => l == Achievement + "CHICKEN");  // one death, however long the fade into Die
 		Assert.True(Sys.GetPlayerController().IsAlive());
 		Assert.Equal(Scorer.GetChickensKilled(), Persistent.totalScore.chickens);
 		Assert.True(Persistent.totalScore.roundScore > 0);  // the boss's damage, shot without a pause, rolled in before the end

@@ -35,12 +35,12 @@ public class ProtocolTests
 	}
 
 	[Fact]
-	public void ALineWithoutFieldsEndsTheParseAndAnUnknownOrMistypedFieldThrows()
+	public void ALineWithoutFieldsIsIgnoredAndAnUnknownOrMistypedFieldThrows()
 	{
 		Player.ToMainMenu();
 		Parse("gf;chickenBonus;d;50\nbroken\ngf;killChainBonus;d;99");
 		Assert.Equal(50, GameplaySettings.GetGlobals().chickenBonus);
-		Assert.Equal(10, GameplaySettings.GetGlobals().killChainBonus);
+		Assert.Equal(99, GameplaySettings.GetGlobals().killChainBonus);
 		Exception e = Assert.Throws<TargetInvocationException>(() => Parse("gf;noSuchField;d;1")).InnerException;
 		Assert.Contains("noSuchField", e.Message);
 		e = Assert.Throws<TargetInvocationException>(() => Parse("gf;chickenBonus;s;many")).InnerException;

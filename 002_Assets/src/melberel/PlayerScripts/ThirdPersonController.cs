@@ -132,13 +132,13 @@ public class ThirdPersonController : MonoBehaviour {
 		offset += direction * (transform.position - offset).magnitude;
 		
 		RaycastHit hit = new RaycastHit();;
-		hit.distance = -1f;
 		
 		direction += UnityEngine.Random.insideUnitSphere * (GetErrorBase() + errorAccum);
 	
 		int layerMask = (1 << 11)|(1 << 2);
 		layerMask = ~layerMask;
-		if( Physics.Raycast( offset, direction, out hit, range, layerMask ) ){}
+		if( !Physics.Raycast( offset, direction, out hit, range, layerMask ) )
+			hit.distance = -1f;
 		return hit;
 	}
 	

@@ -57,7 +57,7 @@ public class Language
 		
 		Hashtable langmap = new Hashtable();
 	
-		while (xr.Read()) {
+		while (!xr.EOF) {
 			if (xr.NodeType == XmlNodeType.Element && xr.Name == "msg") {
                 string key = xr.GetAttribute("name");
 				  
@@ -67,7 +67,9 @@ public class Language
 				langmap[key] = val;
 				++count;
 			}
+			else xr.Read();
 		}
+		xr.Close();
 		
 		Debug.Log("Using " + count + " messages from message bundle at: " + path);
 	

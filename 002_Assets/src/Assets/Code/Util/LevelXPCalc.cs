@@ -91,7 +91,7 @@ public class LevelXPCalc
 	
 	public static ulong XPToLevel(ulong xp)
 	{
-		int i = -1;
+		int i = Extensions.get_length(LevelXPCalc.leveltoxp) - 1;
 		for (int j = 0; j < Extensions.get_length(LevelXPCalc.leveltoxp); j++)
 		{
 			int[] table = LevelXPCalc.leveltoxp;

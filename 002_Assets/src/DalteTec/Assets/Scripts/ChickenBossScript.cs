@@ -65,6 +65,8 @@ public float blastersFlickerSpeed = 0.05f;
 	
 	private bool shouldStartDying = false;
 	
+	private bool isDying = false;
+	
 	private float timeoutShot = 0.0f;
 	
 	private bool shootingBullets = false;
@@ -314,7 +316,7 @@ public float blastersFlickerSpeed = 0.05f;
 		}
 		
 		if(health <= 0) {
-			shouldStartDying = true;
+			shouldStartDying = !isDying;
 			
 			shootingBullets = false;
 			if(shootingSound) {
@@ -532,6 +534,7 @@ public float blastersFlickerSpeed = 0.05f;
 	
 	private void StartDying() {
 		shouldStartDying = false;
+		isDying = true;
 		CrossFadeAll("Die", 0.3f);
 		StartCoroutine(DieSequence());
 	}

@@ -78,6 +78,7 @@ public class FLSystem : MonoBehaviour
     private GameObject player;
     private GameObject texturedTownhallDoorObject;
     private Texture2D[] townhallDamageTextures;
+    private Texture townhallDoorTexture;
     private GameObject explodeTownhallPrefab;
     private int chickenCount = 0;
     private int endSequenceMode = ESM_INGAME;
@@ -354,6 +355,10 @@ public class FLSystem : MonoBehaviour
     {
         texturedTownhallDoorObject = townhallConfig.texturedTownhallDoorObject;
         townhallDamageTextures = townhallConfig.townhallDamageTextures;
+        if (texturedTownhallDoorObject && texturedTownhallDoorObject.renderer)
+        {
+            townhallDoorTexture = texturedTownhallDoorObject.renderer.material.mainTexture;
+        }
         explodeTownhallPrefab = townhallConfig.explodeTownhallPrefab;
         if (!explodeTownhallPrefab)
         {
@@ -716,7 +721,7 @@ public class FLSystem : MonoBehaviour
                 }
                 else
                 {
-                    Vector3 direction = (c.transform.position - position).normalized;
+                    Vector3 direction = (position - c.transform.position).normalized;
                     GetInstance().HandleDamage(go, (1 - factor) * maxDamageToEnemy, damageType, direction);
                 }
             }
@@ -880,7 +885,7 @@ public class FLSystem : MonoBehaviour
         ThirdPersonController pl = GetPlayerController();
         FLHUD.GetInstance().SetEndTexture(!pl.IsAlive() ? FLHUD.ET_LOSE_PLAYER_DEAD : FLHUD.ET_LOSE_CIVILIANS_DEAD);
         yield return new WaitForSeconds(5f * Time.timeScale);
-        int waited = 0;
+        float waited = 0;
         while (GameState.GetState() != GameState.HS_WAIT_CLICK || waited < 5f * Time.timeScale)
         {
             if (Utils.ShootButtonDown() && GameState.GetState() == GameState.HS_WAIT_CLICK)
@@ -888,7 +893,7 @@ public class FLSystem : MonoBehaviour
                 break;
             }
 
-            waited = (int) (waited + Time.deltaTime);
+            waited = waited + Time.deltaTime;
             yield return null;
         }
 
@@ -1130,7 +1135,13 @@ public class FLSystem : MonoBehaviour
                 Material mat = renderer.material;
                 if (mat)
                 {
-                    if (townhallDamageTextures.Length < (townHallState - 1))
+                    if (townHallState == 0)
+                    {
+                        mat.mainTexture = townhallDoorTexture;
+                        return;
+                    }
+
+                    if (townhallDamageTextures.Length < townHallState)
                     {
                         throw new Exception("Please add enough town hall damage textures!");
                     }

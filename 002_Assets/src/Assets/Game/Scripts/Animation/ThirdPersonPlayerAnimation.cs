@@ -187,7 +187,7 @@ public bool SetMode(int mode, bool force)
         
 void StopBlend() {
     if (currentBlendAnimation != null) {
-        animationRoot.Stop(currentBlendAnimation);
+        animationRoot.Stop(currentWeapon.modelDesc.animationName + currentBlendAnimation);
         currentBlendAnimation = null;
     }
 }
@@ -287,9 +287,7 @@ public void Update() {
 
 
 public void PlayAdditive(int addMode, string animation) {
-	string wprefix = currentWeapon.modelDesc.animationName; 
-	
-  if(!animationRoot.IsPlaying(wprefix + animation)) {
+  if(!animationRoot.IsPlaying(currentAdditiveAnimation)) {
 	    currentAdditiveAnimation = null;
 	    currentAdditiveAnimationPrio = PRIO_ADD_NONE;
   }

@@ -10,6 +10,9 @@ public class BomberScript : MonoBehaviour
 
 	public void Start()
 	{
+		if (animation.clip.events.Length > 0)
+			return;  // the clip is shared: the first bomber has added its events
+
 		AnimationEvent animEvent = null;
 		var fps = (107/30f); // bomber.maya -> 107 frames / 30 fps
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using UnityEngine;
 
 [Serializable]
@@ -10,7 +11,7 @@ public class WeaponBuyPopup : ItemBuyPopup
 	private bool hasBoughtWeapon;
 	private bool hasBoughtAmmo;
 	private int ammo;
-	private Hashtable stats;
+	private OrderedDictionary stats;
 	private NumericUpAndDown buyAmmoAmount;
 	private MenuWeaponDescriptor weaponMenuDesc;
 	private WeaponDefinition weaponDef;
@@ -111,7 +112,7 @@ public class WeaponBuyPopup : ItemBuyPopup
 
 		if (stats == null)
 		{
-			stats = new Hashtable();
+			stats = new OrderedDictionary();
 			stats.Add(Language.Get("MENU_WEAPON_POPUP_ACCURACY"), new PercentageBar(0f, 100f, weaponMenuDesc.accuracy, popupConfig.weaponStatsBarTexture, popupConfig.weaponStatsBarContentsTexture));
 			stats.Add(Language.Get("MENU_WEAPON_POPUP_DAMAGE"), new PercentageBar(0f, 100f, weaponMenuDesc.damage, popupConfig.weaponStatsBarTexture, popupConfig.weaponStatsBarContentsTexture));
 			stats.Add(Language.Get("MENU_WEAPON_POPUP_CLIP_SIZE"), new PercentageBar(0f, 100f, weaponMenuDesc.clipSize, popupConfig.weaponStatsBarTexture, popupConfig.weaponStatsBarContentsTexture));

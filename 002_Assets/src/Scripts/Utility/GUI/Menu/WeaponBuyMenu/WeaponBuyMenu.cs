@@ -342,6 +342,7 @@ public class WeaponBuyMenu : MissionBaseMenu
 			PlaySelectSound();
 		}
 
+		bool wasEnabled = GUI.enabled;
 		if (!equippedButtonEnabled)
 			GUI.enabled = false;
 		// equip
@@ -358,7 +359,7 @@ public class WeaponBuyMenu : MissionBaseMenu
 		bs.normal.textColor = textColor;
 		bs.hover.textColor = textColorOver;
 		if (!equippedButtonEnabled)
-			GUI.enabled = true;
+			GUI.enabled = wasEnabled;
 
 		if (!buyAmmoButtonEnabled)
 			GUI.enabled = false;
@@ -366,7 +367,7 @@ public class WeaponBuyMenu : MissionBaseMenu
 		if (SGUI.Button(weaponBuyConfig.buyAmmoButtonRect, Language.Get("MENU_WEAPON_BUY_BUTTON_BUY_AMMO"), GetButtonStyle()))
 			ShowPopup(WeaponBuyPopupType.BuyAmmo, GetWeaponBuyItemById(selectedWeapon) );
 		if (!buyAmmoButtonEnabled)
-			GUI.enabled = true;
+			GUI.enabled = wasEnabled;
 	}
 	
 	public void RefreshRows()

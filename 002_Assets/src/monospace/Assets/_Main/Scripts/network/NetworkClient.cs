@@ -413,7 +413,7 @@ public class NetworkClient : MonoBehaviour
 			if (tokens.Length == 1)
 			{
 				Debug.Log("ignored line: " + lines[index]);
-				break;
+				continue;
 			}
 
 			string dataCode = tokens[0];
