@@ -70,7 +70,7 @@ public class SteamPlugin
         board.state      = internalStruct.state;
         board.levelName  = Marshal.PtrToStringAnsi(internalStruct.levelName);
         board.difficulty = internalStruct.difficulty;
-        board.isGlobal   = (internalStruct.isGlobal != 0) ? true : false;
+        board.isGlobal   = internalStruct.isGlobal != 0;
         board.myPosition = internalStruct.myPosition;
         board.myScore    = internalStruct.myScore;
         board.entries    = new LeaderboardEntry[internalStruct.entryCount];
@@ -78,12 +78,12 @@ public class SteamPlugin
         for (int i = 0; i < internalStruct.entryCount; i++)
         {
             LeaderboardEntryInternal entry = internalStruct.entries[i];
-            LeaderboardEntry ex = new LeaderboardEntry();
-            ex.position = entry.position;
-            ex.name     = Marshal.PtrToStringAnsi(entry.name);
-            ex.score    = entry.score;
+            LeaderboardEntry boardEntry = new LeaderboardEntry();
+            boardEntry.position = entry.position;
+            boardEntry.name     = Marshal.PtrToStringAnsi(entry.name);
+            boardEntry.score    = entry.score;
 
-            board.entries[i] = ex;
+            board.entries[i] = boardEntry;
         }
 
         return board;
