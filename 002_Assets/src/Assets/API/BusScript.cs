@@ -79,9 +79,9 @@ public class BusScript : MonoBehaviour {
 		
 		collidersInfo = new WheelColliderInfo[4];
 		collidersInfo[0] = new WheelColliderInfo(frontLeftWheelCollider, frontLeftWheelMesh, 90.0f, backLeftWheelCollider, frontLeftWheelCollider);
-		collidersInfo[1] = new WheelColliderInfo(frontRightWheelCollider, frontRightWheelMesh, 90.0f * -1, backRightWheelCollider, frontRightWheelCollider);
+		collidersInfo[1] = new WheelColliderInfo(frontRightWheelCollider, frontRightWheelMesh, -90.0f, backRightWheelCollider, frontRightWheelCollider);
 		collidersInfo[2] = new WheelColliderInfo(backLeftWheelCollider, backLeftWheelMesh, 90.0f, backLeftWheelCollider, frontLeftWheelCollider);
-		collidersInfo[3] = new WheelColliderInfo(backRightWheelCollider, backRightWheelMesh, 90.0f * -1, backRightWheelCollider, frontRightWheelCollider);
+		collidersInfo[3] = new WheelColliderInfo(backRightWheelCollider, backRightWheelMesh, -90.0f, backRightWheelCollider, frontRightWheelCollider);
 		
 		
 		wave = (WavePath) busPath.GetComponent(typeof(WavePath));
@@ -90,7 +90,7 @@ public class BusScript : MonoBehaviour {
 	
 	public void Start(){
 		Vector3 centerOfMass = this.rigidbody.centerOfMass;
-		centerOfMass.y = 1.5f * -1;
+		centerOfMass.y = -1.5f;
 		this.rigidbody.centerOfMass = centerOfMass;
 		
 		if(startNode > 0) {
