@@ -163,21 +163,21 @@ public class Drawer
 		if ( alignMode == ALIGN_TOPLEFT )
 			offset = new Vector2(0, 0);
 		else if ( alignMode == ALIGN_TOPCENTER )
-			offset = new Vector2(0.5f * -1, 0);
+			offset = new Vector2(-0.5f, 0);
 		else if ( alignMode == ALIGN_TOPRIGHT )
-			offset = new Vector2(1 * -1, 0);
+			offset = new Vector2(-1, 0);
 		else if ( alignMode == ALIGN_CENTERLEFT )
-			offset = new Vector2(0, 0.5f * -1);
+			offset = new Vector2(0, -0.5f);
 		else if ( alignMode == ALIGN_CENTER )
-			offset = new Vector2(0.5f * -1, 0.5f * -1);
+			offset = new Vector2(-0.5f, -0.5f);
 		else if ( alignMode == ALIGN_CENTERRIGHT )
-			offset = new Vector2(1 * -1, 0.5f * -1);
+			offset = new Vector2(-1, -0.5f);
 		else if ( alignMode == ALIGN_BOTTOMLEFT )
-			offset = new Vector2(0, 1 * -1);
+			offset = new Vector2(0, -1);
 		else if ( alignMode == ALIGN_BOTTOMCENTER )
-			offset = new Vector2(0.5f * -1, 1 * -1);
+			offset = new Vector2(-0.5f, -1);
 		else if ( alignMode == ALIGN_BOTTOMRIGHT )
-			offset = new Vector2(1 * -1, 1 * -1);
+			offset = new Vector2(-1, -1);
 
 
 		float charWidth = size.x - fudgeWidth;
@@ -188,7 +188,7 @@ public class Drawer
 			DrawChar(c);
 			MoveCursor(new Vector2(charWidth, 0));
 		}
-		MoveCursor(new Vector2(0, offset.y * -1));
+		MoveCursor(new Vector2(0, -offset.y));
 	}
 	public  void  Main (   ) 
 	{
