@@ -137,7 +137,7 @@ public class Drawer
 	}
 	public  void  DrawChar ( char c  )
 	{
-		if ( c == " "[0] )
+		if ( c == ' ' )
 			return;
 		Vector2 size = Persistent.digitSize;
 		for ( int i = 0; (i < drawChars.Length); i++ )
