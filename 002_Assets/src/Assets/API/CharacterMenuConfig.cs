@@ -58,7 +58,6 @@ public class CharacterMenuConfig {
 
 	
 	public CharacterMenuConfig(){		
-		float tempCharacterRotationStep = 30f;
-		characterRotationStep = (int) tempCharacterRotationStep;
+		characterRotationStep = 30;
 	}
 }
