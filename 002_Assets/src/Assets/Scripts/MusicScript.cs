@@ -66,10 +66,10 @@ public class MusicScript : MonoBehaviour
                 if(player)
                 {   
                     var playerTransform = player.transform;
-                    int closestEnemies = 0;
-                    int closestEnemies_far = 0;
-                    int distance1 = 80;
-                    int distance2 = 30;
+                    int closeEnemyCount = 0;
+                    int veryCloseEnemyCount = 0;
+                    int closeDistance = 80;
+                    int veryCloseDistance = 30;
                     int enemiesClose = 2;
                     int enemiesVeryClose = 2;
                     foreach(GameObject obj in wave.GetEnemies())
@@ -81,24 +81,24 @@ public class MusicScript : MonoBehaviour
                             {
                                 float atlasDistance = Utils.GetAtlasDistance(obj.transform, playerTransform);
                                 
-                                if(atlasDistance < distance1) closestEnemies++;
-                                if(atlasDistance < distance2) closestEnemies_far++;
+                                if(atlasDistance < closeDistance) closeEnemyCount++;
+                                if(atlasDistance < veryCloseDistance) veryCloseEnemyCount++;
                             }
                         }
                     }
                     
                     if(currentMusicDesc.name == "Messy")
                     {
-                        if(closestEnemies_far >= enemiesVeryClose) SetMode("Attack", 0.5f);
-                        else if(closestEnemies == 0) SetMode("Danger", 0.5f);
+                        if(veryCloseEnemyCount >= enemiesVeryClose) SetMode("Attack", 0.5f);
+                        else if(closeEnemyCount == 0) SetMode("Danger", 0.5f);
                     }
                     else if (currentMusicDesc.name == "Danger" || currentMusicDesc.name == "Xmas")
                     {
-                        if(closestEnemies >= enemiesClose) SetMode("Messy", 0.5f);
+                        if(closeEnemyCount >= enemiesClose) SetMode("Messy", 0.5f);
                     }
                     else if (currentMusicDesc.name == "Attack")
                     {
-                        if(closestEnemies == 0) SetMode("Danger", 0.5f);
+                        if(closeEnemyCount == 0) SetMode("Danger", 0.5f);
                     }
                 }
             }
