@@ -105,9 +105,9 @@ public class HorizontalRow {
 		int itemHeight = 0;
 		int itemPadding = 0;
 		if (items.length > 0) {
-			CompoundTextureWithDescription texture = (CompoundTextureWithDescription)items[0];
-			itemWidth = texture.GetWidth();
-			itemHeight = texture.GetHeight();
+			CompoundTextureWithDescription firstItem = (CompoundTextureWithDescription)items[0];
+			itemWidth = firstItem.GetWidth();
+			itemHeight = firstItem.GetHeight();
 			itemPadding = (int)((remainingWidth - (itemWidth * visibleItems)) / (visibleItems + 1));
 			if (itemPadding < 0) {
 				itemPadding = 1;
