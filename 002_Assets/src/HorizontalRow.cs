@@ -15,7 +15,7 @@ public class HorizontalRow {
 	private GUIStyle previousButtonStyleDisabled;
 	private GUIStyle nextButtonStyleDisabled;
 	private string clickedItem = string.Empty;
-	private int firstItemId = 0;
+	private int firstItemIndex = 0;
 	private ICallable clickedCallback = null;
 	private ICallable selectedCallback = null;
 
@@ -42,13 +42,13 @@ public class HorizontalRow {
 	}
 
 	public int GetScrollPosition() {
-		return firstItemId;
+		return firstItemIndex;
 	}
 
 	public void SetScrollPosition(int scrollPos) {
-		firstItemId = scrollPos;
+		firstItemIndex = scrollPos;
 		if (visibleItems == 1) {
-			SetItemSelected(firstItemId);
+			SetItemSelected(firstItemIndex);
 		};
 	}
 
@@ -114,15 +114,15 @@ public class HorizontalRow {
 			};
 		};
 		Rect previousButtonRect = new Rect(rect.x, posY, buttonWidth, buttonHeight);
-		if (firstItemId > 0) {
+		if (firstItemIndex > 0) {
 			if (GUI.Button(previousButtonRect, Sounds.PlayerIsPlaying(MenuSounds.instance.select) ? new GUIContent(string.Empty) : new GUIContent(string.Empty, "HorizontalRowPreviousButton"), previousButtonStyle)) {
-				if (firstItemId > 0) {
-					firstItemId--;
+				if (firstItemIndex > 0) {
+					firstItemIndex--;
 					PlaySelectSound();
 					// If there is only a single visible item, we need to mark it as selected to display
 					// any related description since it won't be hovered.
 					if (visibleItems == 1) {
-						SetItemSelected(firstItemId);
+						SetItemSelected(firstItemIndex);
 					};
 				};
 			};
@@ -133,7 +133,7 @@ public class HorizontalRow {
 		int itemIndex = 0;
 		foreach (CompoundTextureWithDescription item in items) {
 			Rect individualRect = new Rect(rect.x + buttonWidth + itemPadding * (itemIndex + 1) + itemWidth * itemIndex, rect.y + ((rect.height - itemHeight) / 2), itemWidth, itemHeight);
-			individualRect.x -= firstItemId * (itemWidth + itemPadding);
+			individualRect.x -= firstItemIndex * (itemWidth + itemPadding);
 			Rect textureRect = new Rect(individualRect.x + ((itemWidth - textureSize.x) / 2), individualRect.y + ((itemHeight - textureSize.y) / 2), textureSize.x, textureSize.y);
 			if (!(individualRect.x < rect.x) && !(individualRect.x >= rect.xMax - itemWidth)) {
 				Rect localDescriptionRect = descriptionRect;
@@ -152,15 +152,15 @@ public class HorizontalRow {
 			++itemIndex;
 		};
 		Rect nextButtonRect = new Rect(rect.xMax - buttonWidth, posY, buttonWidth, buttonHeight);
-		if (firstItemId < items.length - visibleItems) {
+		if (firstItemIndex < items.length - visibleItems) {
 			if (GUI.Button(nextButtonRect, Sounds.PlayerIsPlaying(MenuSounds.instance.select) ? new GUIContent(string.Empty) : new GUIContent(string.Empty, "HorizontalRowNextButton"), nextButtonStyle)) {
-				if (firstItemId < (items.length - visibleItems)) {
-					firstItemId++;
+				if (firstItemIndex < (items.length - visibleItems)) {
+					firstItemIndex++;
 					PlaySelectSound();
 					// If there is only a single visible item, we need to mark it as selected to display
 					// any related description since it won't be hovered.
 					if (visibleItems == 1) {
-						SetItemSelected(firstItemId);
+						SetItemSelected(firstItemIndex);
 					};
 				};
 			};
