@@ -16,12 +16,12 @@ public class ThirdPersonController : MonoBehaviour {
 	private float hitPoints;
 	private float lastJumpTimer = 0f;
 	public float jumpTimeout = 0.5f;
-	public float landVelocityThreshold = 5f * -1;
+	public float landVelocityThreshold = -5f;
 	public float radioIndicatorMinimumDistance = 15f;
 	public Vector2 mouseSensitivity = new Vector2 (6, 6);
 	public Vector2 zoomedMouseSensitivity = new Vector2 (2, 2);
 	public Vector2 zoomedSniperMouseSensitivity = new Vector2 (1, 1);
-	public float mouseMinimumY = 20f * -1;
+	public float mouseMinimumY = -20f;
 	public float mouseMaximumY = 20f;
 
 	public Texture skinDiffuse0;
@@ -60,11 +60,11 @@ public class ThirdPersonController : MonoBehaviour {
 	public int shotgunRange = 50;
 	public float shotgunError = 0.1f;
 	
-	public Vector3 cameraRPGZoomPosition = new Vector3(1.2f, 2.3f, 1.8f * -1);
+	public Vector3 cameraRPGZoomPosition = new Vector3(1.2f, 2.3f, -1.8f);
 	public Vector3 cameraRPGNormalPosition = new Vector3(1.5f, 3.0f, -7.0f);
-	public Vector3 cameraSniperZoomPosition = new Vector3(1.2f, 2.3f, 1.8f * -1);
+	public Vector3 cameraSniperZoomPosition = new Vector3(1.2f, 2.3f, -1.8f);
 	public Vector3 cameraSniperNormalPosition = new Vector3(1.5f, 3.0f, -7.0f);
-	public Vector3 cameraZoomPosition = new Vector3(1.2f, 2.3f, 1.8f * -1);
+	public Vector3 cameraZoomPosition = new Vector3(1.2f, 2.3f, -1.8f);
 	public Vector3 cameraNormalPosition = new Vector3(1.5f, 3.0f, -7.0f);
 
 	public float cameraNormalFOV = 45f;
