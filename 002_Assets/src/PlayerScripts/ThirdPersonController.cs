@@ -131,7 +131,7 @@ public class ThirdPersonController : MonoBehaviour {
 		
 		offset += direction * (transform.position - offset).magnitude;
 		
-		RaycastHit hit = new RaycastHit();;
+		RaycastHit hit = new RaycastHit();
 		
 		direction += UnityEngine.Random.insideUnitSphere * (GetErrorBase() + errorAccum);
 	
