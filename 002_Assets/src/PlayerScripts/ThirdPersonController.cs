@@ -243,29 +243,29 @@ public class ThirdPersonController : MonoBehaviour {
 		if( weaponName=="Radio" ){
 			radio = (Radio)weapon;
 			
-			RaycastHit hit1 = new RaycastHit();
+			RaycastHit groundHit = new RaycastHit();
 						
-			int layerMask1 = (1 << 8);
+			int groundLayerMask = (1 << 8);
 			if(Physics.Raycast( playerCamera.transform.position, playerCamera.transform.forward,
-				out hit1, Mathf.Infinity, layerMask1 )){
-				if( hit1.distance> radioIndicatorMinimumDistance){
-					radio.radioTarget.position = hit1.point;
+				out groundHit, Mathf.Infinity, groundLayerMask )){
+				if( groundHit.distance> radioIndicatorMinimumDistance){
+					radio.radioTarget.position = groundHit.point;
 					radio.radioTarget.rotation = Quaternion.LookRotation(
-							playerCamera.transform.position-hit1.point );
+							playerCamera.transform.position-groundHit.point );
 				} else {
 					
-					Vector3 start1 = playerCamera.transform.position;
+					Vector3 dropStart = playerCamera.transform.position;
 				
-					start1 += radioIndicatorMinimumDistance * 
+					dropStart += radioIndicatorMinimumDistance * 
 						(playerCamera.transform.forward.normalized);
 					
-					start1.y = 1000f;
-					RaycastHit hit2 = new RaycastHit();		
-					if(Physics.Raycast( start1, new Vector3(0,-1,0),
-						out hit2, Mathf.Infinity, layerMask1 )){
-						radio.radioTarget.position = hit2.point;
+					dropStart.y = 1000f;
+					RaycastHit dropHit = new RaycastHit();		
+					if(Physics.Raycast( dropStart, new Vector3(0,-1,0),
+						out dropHit, Mathf.Infinity, groundLayerMask )){
+						radio.radioTarget.position = dropHit.point;
 						radio.radioTarget.rotation = Quaternion.LookRotation(
-							playerCamera.transform.position-hit2.point );
+							playerCamera.transform.position-dropHit.point );
 					}
 				}	
 			}
