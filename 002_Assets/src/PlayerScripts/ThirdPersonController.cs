@@ -192,7 +192,7 @@ public class ThirdPersonController : MonoBehaviour {
 		
 		Weapon nextWeapon = null;
 		while( nextWeapon == null ){
-			if(nextWeaponType==0)
+			if(nextWeaponType==GameplaySettings.WT_PRIMARY)
 				nextWeaponType = GameplaySettings.WT_SPECIAL;
 			else
 				nextWeaponType = (nextWeaponType-1);
