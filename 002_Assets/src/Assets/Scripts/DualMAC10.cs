@@ -7,8 +7,8 @@ public class DualMAC10 : DualWeapon
         : base(weaponDef, rightModelDesc, leftModelDesc, weaponUserData)
     {
         ammoclipOffsets = new Vector3[] {
-            new Vector3((0.01229503f)*-1, 0.1688987f, (0.3808017f)*-1),
-            new Vector3((0.009384386f)*+1, 0.135246f, (0.3727014f)*-1)
+            new Vector3(-0.01229503f, 0.1688987f, -0.3808017f),
+            new Vector3(0.009384386f, 0.135246f, -0.3727014f)
             };
     }
 

@@ -7,8 +7,8 @@ public class DualPistol : DualWeapon
         : base(weaponDef, rightModelDesc, leftModelDesc, weaponUserData)
     {
         ammoclipOffsets = new Vector3[] {
-            new Vector3((0.01456426f)*-1, 0.2269664f, (0.2681106f)*-1),
-            new Vector3((0.05741616f)*-1, 0.1487691f, (0.2048996f)*-1)
+            new Vector3(-0.01456426f, 0.2269664f, -0.2681106f),
+            new Vector3(-0.05741616f, 0.1487691f, -0.2048996f)
             };
     }
 
