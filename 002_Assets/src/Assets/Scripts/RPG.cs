@@ -58,7 +58,7 @@ public class RPG : Weapon
             var anim = node.animation;
             var state = anim[anim.clip.name];
             state.time = anim.clip.length;
-            state.speed = 1.0f * -1;
+            state.speed = -1.0f;
             anim.wrapMode = WrapMode.Once;
             anim.Play();
         }
