@@ -452,7 +452,7 @@ public float blastersFlickerSpeed = 0.05f;
 		
 		foreach(GameObject go in bulletSpawners) {
 			Vector3 pos = go.transform.position;
-			pos.y += UnityEngine.Random.Range(bulletSpawnOffset * -1, bulletSpawnOffset);
+			pos.y += UnityEngine.Random.Range(-bulletSpawnOffset, bulletSpawnOffset);
 				
 			Vector3 dir = go.transform.right;
 			
@@ -488,7 +488,7 @@ public float blastersFlickerSpeed = 0.05f;
 		currentEgg.rigidbody.WakeUp();
 		
 		float eggForce = UnityEngine.Random.Range(shootEggForceMin, shootEggForceMax);
-		currentEgg.rigidbody.AddForce(eggSpawner.transform.right *  (-1) * eggForce);
+		currentEgg.rigidbody.AddForce(-eggSpawner.transform.right * eggForce);
 		
 		var explodingEggComp = (ExplodingEggScript) currentEgg.GetComponent(typeof(ExplodingEggScript));		
 		float newEggTime = UnityEngine.Random.Range(minEggTime, maxEggTime);
