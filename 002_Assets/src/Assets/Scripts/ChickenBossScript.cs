@@ -371,7 +371,7 @@ public float blastersFlickerSpeed = 0.05f;
 		FLHUD hud = FLHUD.GetInstance();
 		
 		if(hud) {
-			float percent = Mathf.Max(0, health / ((float)maxHealth));
+			float percent = Mathf.Max(0, health / maxHealth);
 			hud.SetChickenBossHealthPercentage(percent);
 		}
 	}
