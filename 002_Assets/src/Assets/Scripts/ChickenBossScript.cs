@@ -556,8 +556,8 @@ public float blastersFlickerSpeed = 0.05f;
 	
 	private void SetTimeAll(string animName, float time) {
 		foreach(GameObject go in allAnimatedObjects) {
-			var animation = go.animation[animName];
-			animation.time = time;
+			var state = go.animation[animName];
+			state.time = time;
 		}
 	}
 	
