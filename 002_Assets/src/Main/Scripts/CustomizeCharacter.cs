@@ -59,8 +59,6 @@ public class CustomizeCharacter : MonoBehaviour
 
 	public void ApplyOutfit(string skinName, string outfitName, string helmetName, UnityScript.Lang.Array accessorynames)
 	{
-		var _this = this;
-
 		var modelOutfitDescriptors = Persistent.GetInstance().modelOutfitDescriptors;
 		if (modelOutfitDescriptors)
 		{
@@ -101,13 +99,13 @@ public class CustomizeCharacter : MonoBehaviour
 			else
 				Debug.LogWarning("helmet " + helmetName + " not found");
 			
-			_this.ClearAccessories();
+			ClearAccessories();
 			var needsStrap = false;
 			foreach (string item in accessorynames)
 			{
 				var accessory = (ModelOutfitAccessory)modelOutfitDescriptors.GetModelOutfit(OutfitType.ACCESSORY, item);
 				if (accessory != null)
-					needsStrap |= _this.AddAccessory(accessory);
+					needsStrap |= AddAccessory(accessory);
 				else
 					Debug.LogWarning("accessory " + item + " not found");
 			}
@@ -115,7 +113,7 @@ public class CustomizeCharacter : MonoBehaviour
 			if (needsStrap)
 			{
 				var strap = (ModelOutfitAccessory)modelOutfitDescriptors.GetModelOutfit(OutfitType.ACCESSORY, "STRAP");
-				_this.AddAccessory(strap);
+				AddAccessory(strap);
 			}
 		}
 		else
