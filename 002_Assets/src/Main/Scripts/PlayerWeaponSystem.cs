@@ -29,8 +29,7 @@ public class PlayerWeaponSystem : MonoBehaviour
 
 	public Weapon FindWeapon(string weaponName)
 	{
-		var _this = this;
-		var index = _this.FindWeaponIndex(weaponName);
+		var index = FindWeaponIndex(weaponName);
 		if (index == -1)
 			return null;
 
@@ -39,12 +38,10 @@ public class PlayerWeaponSystem : MonoBehaviour
 
 	public Weapon SelectWeapon(Weapon newWeapon)
 	{
-		var _this = this;
-
 		weapons[currentWeapon].SetShowWeapon(false);
 		weapons[currentWeapon].ResetState();
 
-		var newIndex = _this.FindWeaponIndex(newWeapon.GetName());
+		var newIndex = FindWeaponIndex(newWeapon.GetName());
 		currentWeapon = newIndex;
 
 		weapons[currentWeapon].SetShowWeapon(true);
@@ -87,7 +84,6 @@ public class PlayerWeaponSystem : MonoBehaviour
 	
 	public void InitWeapons()
 	{
-		var _this = this;
 		var aList = new UnityScript.Lang.Array();
 		Weapon weapon = null;
 
@@ -103,7 +99,7 @@ public class PlayerWeaponSystem : MonoBehaviour
 		if (!leftHand)
 			throw new System.Exception("Couldn't find left hand!");
 
-		foreach (var modelDesc in _this.GetModelWeaponDescriptors())
+		foreach (var modelDesc in GetModelWeaponDescriptors())
 		{
 			var def = GameplaySettings.GetWeaponDef(modelDesc.name, GameplaySettings.WD_PLAYER);
 			var userData = UserData.GetInstance().GetWeaponUserDataByName(modelDesc.name);
