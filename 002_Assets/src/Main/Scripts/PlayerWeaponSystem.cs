@@ -84,7 +84,7 @@ public class PlayerWeaponSystem : MonoBehaviour
 	
 	public void InitWeapons()
 	{
-		var aList = new UnityScript.Lang.Array();
+		var weaponList = new UnityScript.Lang.Array();
 		Weapon weapon = null;
 
 		var spineTop = transform.Find("PlayerCharacterFBX/PlayerArmature/master/spinebase/spine.top");
@@ -170,13 +170,13 @@ public class PlayerWeaponSystem : MonoBehaviour
 		    }
 		    
 		    weapon.InitRightWeapon(rightHand);
-			aList.Add(weapon);
+			weaponList.Add(weapon);
 		}
 
-		if (aList.length == 0)
+		if (weaponList.length == 0)
 			throw new System.Exception("Cannot start without weapon!");
 
-		weapons = (Weapon[])aList.ToBuiltin(typeof(Weapon));
+		weapons = (Weapon[])weaponList.ToBuiltin(typeof(Weapon));
 		
 		weapons[currentWeapon].SetShowWeapon(true);
 
