@@ -216,10 +216,10 @@ public class Weapon {
 	public void SetClipAmmo(int ammo) { clipAmmo = ammo; }
 
 	public virtual void AddAmmo(int ammo) {
-		int a = this.ammo + ammo - maxAmmo;
-		if(a > 0) {
+		int excess = this.ammo + ammo - maxAmmo;
+		if(excess > 0) {
 			this.ammo = maxAmmo;
-			clipAmmo = Mathf.Min(clipAmmo + a, clipSize);
+			clipAmmo = Mathf.Min(clipAmmo + excess, clipSize);
 		} else
 			this.ammo += ammo;
 	}
