@@ -302,8 +302,8 @@ public class ThirdPersonController : MonoBehaviour {
 			if( weaponName=="Minigun" )
 				Sounds.PlayerPlayLooped( weapon.GetModelDesc().blastSounds[0] );
 			else if( weaponName=="Famas" ){
-				int bbi = ((Burst3Weapon)weapon).currentBurstBullet;
-				if(bbi==0)
+				int burstBullet = ((Burst3Weapon)weapon).currentBurstBullet;
+				if(burstBullet==0)
 					Sounds.PlayerPlay( weapon.GetModelDesc().blastSounds );
 			}else
 				Sounds.PlayerPlay( weapon.GetModelDesc().blastSounds );
