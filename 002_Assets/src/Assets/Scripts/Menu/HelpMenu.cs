@@ -53,7 +53,7 @@ public class HelpMenu : MissionBaseMenu {
 	private void DrawWindow(int windowId) {
 		HelpMenuDescriptor[] helpMenuDescriptors = helpMenuConfig.GetHelpMenuDescriptors();
 		Texture2D texture = helpMenuDescriptors[helpMenuIndex].texture ;
-		GUI.DrawTexture( helpMenuConfig.helpMenuLabelRect, texture as Texture );
+		GUI.DrawTexture( helpMenuConfig.helpMenuLabelRect, texture );
 		
 		if (SGUI.Button( helpMenuConfig.helpMenuButtonRect, Language.Get("MENU_NEXT"), GetButtonStyle() ) ) {
 			helpMenuIndex++;
