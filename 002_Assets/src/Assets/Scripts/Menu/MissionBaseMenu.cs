@@ -101,10 +101,8 @@ public class MissionBaseMenu : MonoBehaviour {
 
         // draw stripes, if any
         if (backgroundStripePositions != null) {
-            float y;
             foreach (Vector2 v in backgroundStripePositions) {
-                y = v.y;
-                GUI.DrawTexture(new Rect(v.x - Persistent.guiWidth / 2, y, Persistent.guiWidth * 2, baseConfig.backgroundStripe.height), baseConfig.backgroundStripe);
+                GUI.DrawTexture(new Rect(v.x - Persistent.guiWidth / 2, v.y, Persistent.guiWidth * 2, baseConfig.backgroundStripe.height), baseConfig.backgroundStripe);
             }
         }
 
