@@ -157,9 +157,9 @@ public class MissionBaseMenu : MonoBehaviour {
         }
         
         // draw blood money
-        Rect prcRect = baseConfig.bloodMoneyRect;
-        prcRect.y += bloodMoneySteamOffsetY;
-        SGUI.Label(prcRect, Utils.MoneyToString(UserData.GetInstance().GetBloodMoney()), baseConfig.bloodMoneyStyle);
+        Rect bloodMoneyRect = baseConfig.bloodMoneyRect;
+        bloodMoneyRect.y += bloodMoneySteamOffsetY;
+        SGUI.Label(bloodMoneyRect, Utils.MoneyToString(UserData.GetInstance().GetBloodMoney()), baseConfig.bloodMoneyStyle);
 
         ////////////////////////////////////////////////
         //  BEGIN blood money
