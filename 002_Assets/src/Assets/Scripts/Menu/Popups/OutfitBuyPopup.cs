@@ -48,9 +48,9 @@ public class OutfitBuyPopup : ItemBuyPopup
 
 	public void DrawOutfitNotAvailable()
 	{
-		var item = new Hashtable();
-		item.Add("CURRENCY", dependsOnHollowPoints ? "$[CURRENCY_HOLLOW_POINTS]" : "$[CURRENCY_BLOODMONEY]");
-		SGUI.Label(popupConfig.descriptionRect, Utils.SubstituteVariables(Language.Get("MENU_WEAPON_POPUP_NOT_ENOUGH_FUNDS"), item), this.config.descriptionStyle);
+		var textArgs = new Hashtable();
+		textArgs.Add("CURRENCY", dependsOnHollowPoints ? "$[CURRENCY_HOLLOW_POINTS]" : "$[CURRENCY_BLOODMONEY]");
+		SGUI.Label(popupConfig.descriptionRect, Utils.SubstituteVariables(Language.Get("MENU_WEAPON_POPUP_NOT_ENOUGH_FUNDS"), textArgs), this.config.descriptionStyle);
 
 		DrawItemNotAvailableButtons();
 	}

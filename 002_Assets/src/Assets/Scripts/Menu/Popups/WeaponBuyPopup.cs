@@ -135,19 +135,19 @@ public class WeaponBuyPopup : ItemBuyPopup
 	
 	public void DrawWeaponNotAvailable()
 	{
-		var item = new Hashtable();
+		var textArgs = new Hashtable();
 	
 		switch (popupType)
 		{
 			case WeaponBuyPopupType.BuyWeaponNotAvailableMoney:
-				item.Add("CURRENCY", "$[CURRENCY_BLOODMONEY]");
+				textArgs.Add("CURRENCY", "$[CURRENCY_BLOODMONEY]");
 				break;
 	
 			case WeaponBuyPopupType.BuyWeaponNotAvailableHollowPoints:
-				item.Add("CURRENCY", "$[CURRENCY_HOLLOW_POINTS]");
+				textArgs.Add("CURRENCY", "$[CURRENCY_HOLLOW_POINTS]");
 				break;
 		}
-		var description = Utils.SubstituteVariables(Language.Get("MENU_WEAPON_POPUP_NOT_ENOUGH_FUNDS"), item);
+		var description = Utils.SubstituteVariables(Language.Get("MENU_WEAPON_POPUP_NOT_ENOUGH_FUNDS"), textArgs);
 		SGUI.Label(popupConfig.descriptionRect, description, this.config.descriptionStyle);
 
 		DrawItemNotAvailableButtons();
