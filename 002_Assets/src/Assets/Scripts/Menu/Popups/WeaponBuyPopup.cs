@@ -118,18 +118,18 @@ public class WeaponBuyPopup : ItemBuyPopup
 			stats.Add(Language.Get("MENU_WEAPON_POPUP_CLIP_SIZE"), new PercentageBar(0f, 100f, weaponMenuDesc.clipSize, popupConfig.weaponStatsBarTexture, popupConfig.weaponStatsBarContentsTexture));
 		}
 		
-		var statName = popupConfig.statsNameRect;
-		var statBar = new Rect(popupConfig.weaponStatsBarRect.x, popupConfig.weaponStatsBarRect.y, popupConfig.weaponStatsBarRect.width, popupConfig.weaponStatsBarRect.height);
+		var statNameRect = popupConfig.statsNameRect;
+		var statBarRect = new Rect(popupConfig.weaponStatsBarRect.x, popupConfig.weaponStatsBarRect.y, popupConfig.weaponStatsBarRect.width, popupConfig.weaponStatsBarRect.height);
 
 		foreach (string key in stats.Keys)
 		{
-			SGUI.Label(statName, key, popupConfig.statsNameStyle);
+			SGUI.Label(statNameRect, key, popupConfig.statsNameStyle);
 		
 			var percentageBar = (PercentageBar)stats[key];
-			percentageBar.Draw(statBar, popupConfig.weaponStatsBarBorder);
+			percentageBar.Draw(statBarRect, popupConfig.weaponStatsBarBorder);
 	
-			statName.y += popupConfig.statsOffset;
-			statBar.y += popupConfig.statsOffset;
+			statNameRect.y += popupConfig.statsOffset;
+			statBarRect.y += popupConfig.statsOffset;
 		}
 	}
 	
