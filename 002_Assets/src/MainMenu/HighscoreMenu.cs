@@ -176,11 +176,11 @@ public class HighscoreMenu : MissionBaseMenu
 					GUI.DrawTexture(bgRowRect, this.highscoreConfig.alternateRowTexture);
 
 				// position
-				var el0 = this.highscoreConfig.column1Style.normal.textColor;
+				var positionColor = this.highscoreConfig.column1Style.normal.textColor;
 				// name
-				var el1 = this.highscoreConfig.column2Style.normal.textColor;
+				var nameColor = this.highscoreConfig.column2Style.normal.textColor;
 				// score
-				var el2 = this.highscoreConfig.column3Style.normal.textColor;
+				var scoreColor = this.highscoreConfig.column3Style.normal.textColor;
 
 				if(entry.position == lb.myPosition)
 				{
@@ -195,9 +195,9 @@ public class HighscoreMenu : MissionBaseMenu
 
 				if(entry.position == lb.myPosition)
 				{
-					this.highscoreConfig.column1Style.normal.textColor = el0;
-					this.highscoreConfig.column2Style.normal.textColor = el1;
-					this.highscoreConfig.column3Style.normal.textColor = el2;
+					this.highscoreConfig.column1Style.normal.textColor = positionColor;
+					this.highscoreConfig.column2Style.normal.textColor = nameColor;
+					this.highscoreConfig.column3Style.normal.textColor = scoreColor;
 				}
 
 				yOffset += bgRowRect.height;
