@@ -151,16 +151,16 @@ public class HighscoreMenu : MissionBaseMenu
 		else if(lb.state == PlatformPlugin.LBS_DONE)
 		{
 			var bgRowRect = this.highscoreConfig.rowRect;
-			var position1Rect = this.highscoreConfig.column1Rect;
-			var position2Rect = this.highscoreConfig.column2Rect;
-			var position3Rect = this.highscoreConfig.column3Rect;
+			var column1Rect = this.highscoreConfig.column1Rect;
+			var column2Rect = this.highscoreConfig.column2Rect;
+			var column3Rect = this.highscoreConfig.column3Rect;
 
 			var xOffset = this.highscoreConfig.highscoreRect.x;
 
 			bgRowRect.x += xOffset;
-			position1Rect.x += xOffset;
-			position2Rect.x += xOffset;
-			position3Rect.x += xOffset;
+			column1Rect.x += xOffset;
+			column2Rect.x += xOffset;
+			column3Rect.x += xOffset;
 
 			var yOffset = this.highscoreConfig.highscoreRect.y + bgRowRect.y;
 
@@ -169,7 +169,7 @@ public class HighscoreMenu : MissionBaseMenu
 
 			for(int i = 0; i < lb.entries.Length; i++)
 			{
-				position1Rect.y = position2Rect.y = position3Rect.y = bgRowRect.y = yOffset;
+				column1Rect.y = column2Rect.y = column3Rect.y = bgRowRect.y = yOffset;
 				var entry = lb.entries[i];
 
 				if(i % 2 == 0)
@@ -189,9 +189,9 @@ public class HighscoreMenu : MissionBaseMenu
 					this.highscoreConfig.column3Style.normal.textColor = Color.green;
 				}
 
-				SGUI.Label(position1Rect, Utils.NumberToString(entry.position) + ".", this.highscoreConfig.column1Style);
-				GUI.Label(position2Rect, entry.name, this.highscoreConfig.column2Style);
-				SGUI.Label(position3Rect, Utils.NumberToString(entry.score), this.highscoreConfig.column3Style);
+				SGUI.Label(column1Rect, Utils.NumberToString(entry.position) + ".", this.highscoreConfig.column1Style);
+				GUI.Label(column2Rect, entry.name, this.highscoreConfig.column2Style);
+				SGUI.Label(column3Rect, Utils.NumberToString(entry.score), this.highscoreConfig.column3Style);
 
 				if(entry.position == lb.myPosition)
 				{
