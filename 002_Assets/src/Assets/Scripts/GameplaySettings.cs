@@ -56,9 +56,9 @@ public class BuyableDefinition
 [Serializable()]
 public class WeaponDefinition : BuyableDefinition
 {
-    public float firetime = 1.0E+00F * -1;
+    public float firetime = -1.0F;
     
-    public float reloadtime = 1.0E+00F * -1;
+    public float reloadtime = -1.0F;
     
     public int ammo = -1;
     
@@ -99,10 +99,10 @@ public class WeaponDefinition : BuyableDefinition
         -1};
     
     public float[] errorPerShot = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public int purchaseCostAmmo = -1;
     
@@ -282,16 +282,16 @@ public class GlobalSettings
         -1};
     
     public float[] playerErrorDecreasePerSecond = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public float[] rigidbodyDamageForceFactor = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public int[] townhallDoorMaxHitpoints = new int[]{
         -1,
@@ -300,34 +300,34 @@ public class GlobalSettings
         -1};
     
     public float[] normalErrorBase = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public float[] zoomedErrorBase = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public float[] maxErrorAccum = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public float[] waveWaitTimeFactor = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public float[] regenerateHPPerSecond = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public int[] exploderKillBloodMoney = new int[]{
         -1,
@@ -336,10 +336,10 @@ public class GlobalSettings
         -1};
     
     public float[] enemyPlayerMinimumDot = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public int[] civilianCount = new int[]{
         -1,
@@ -390,10 +390,10 @@ public class GlobalSettings
     public int enemyXP = -1;
     
     public float[] enemyXPMultiplier = new float[]{
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1,
-        1.0E+00F * -1};
+        -1.0F,
+        -1.0F,
+        -1.0F,
+        -1.0F};
     
     public int GetExploderDynamiteRadius()
     {
