@@ -520,7 +520,7 @@ public class GameplaySettings
     
     public ArrayList playerWeaponDefinitions= new ArrayList();
     
-    public ArrayList ememyWeaponDefinitions= new ArrayList();
+    public ArrayList enemyWeaponDefinitions= new ArrayList();
     
     private ArrayList[] weaponDefs = new ArrayList[WD_MAX];
     
