@@ -571,25 +571,25 @@ public class GameplaySettings
     
     public static OutfitDefinition GetOrAddOutfitDef(OutfitType type, string outfitId)
     {
-        IEnumerator iter_outfitDefs_1;
-        iter_outfitDefs_1 = UnityRuntimeServices.GetEnumerator((object) (instance.outfitDefs));
-        while (iter_outfitDefs_1.MoveNext()) {
-            OutfitDefinition od = ((OutfitDefinition)(RuntimeServices.Coerce(iter_outfitDefs_1.Current, typeof(OutfitDefinition))));
+        IEnumerator iter_outfitDefs;
+        iter_outfitDefs = UnityRuntimeServices.GetEnumerator((object) (instance.outfitDefs));
+        while (iter_outfitDefs.MoveNext()) {
+            OutfitDefinition od = ((OutfitDefinition)(RuntimeServices.Coerce(iter_outfitDefs.Current, typeof(OutfitDefinition))));
             if ((od.type == (int)type) && (od.GetName() == outfitId)) {
                 return od;
             }
         }
-        OutfitDefinition outfitIdd = new OutfitDefinition(type, outfitId);
-        instance.outfitDefs.Add(outfitIdd);
-        return outfitIdd;
+        OutfitDefinition retVal = new OutfitDefinition(type, outfitId);
+        instance.outfitDefs.Add(retVal);
+        return retVal;
     }
     
     public static OutfitDefinition GetOutfitDef(OutfitType type, string outfitId)
     {
-        IEnumerator iter_outfitDefs_2;
-        iter_outfitDefs_2 = UnityRuntimeServices.GetEnumerator((object) (instance.outfitDefs));
-        while (iter_outfitDefs_2.MoveNext()) {
-            OutfitDefinition od = ((OutfitDefinition)(RuntimeServices.Coerce(iter_outfitDefs_2.Current, typeof(OutfitDefinition))));
+        IEnumerator iter_outfitDefs;
+        iter_outfitDefs = UnityRuntimeServices.GetEnumerator((object) (instance.outfitDefs));
+        while (iter_outfitDefs.MoveNext()) {
+            OutfitDefinition od = ((OutfitDefinition)(RuntimeServices.Coerce(iter_outfitDefs.Current, typeof(OutfitDefinition))));
             if ((od.type == (int)type) && (od.GetName() == outfitId)) {
                 return od;
             }
