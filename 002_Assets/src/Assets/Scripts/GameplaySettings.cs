@@ -538,7 +538,7 @@ public class GameplaySettings
     {
         ArrayList lst = instance.weaponDefs[RuntimeServices.NormalizeArrayIndex(instance.weaponDefs, type)];
         IEnumerator iter_lst;
-        iter_lst = UnityRuntimeServices.GetEnumerator((object) (lst));
+        iter_lst = UnityRuntimeServices.GetEnumerator(lst);
         while (iter_lst.MoveNext()) {
             WeaponDefinition wd = ((WeaponDefinition)(RuntimeServices.Coerce(iter_lst.Current, typeof(WeaponDefinition))));
             if (wd.GetName() == name) {
@@ -554,7 +554,7 @@ public class GameplaySettings
     {
         ArrayList lst = instance.weaponDefs[RuntimeServices.NormalizeArrayIndex(instance.weaponDefs, type)];
         IEnumerator iter_lst;
-        iter_lst = UnityRuntimeServices.GetEnumerator((object) (lst));
+        iter_lst = UnityRuntimeServices.GetEnumerator(lst);
         while (iter_lst.MoveNext()) {
             WeaponDefinition wd = ((WeaponDefinition)(RuntimeServices.Coerce(iter_lst.Current, typeof(WeaponDefinition))));
             if (wd.GetName() == name) {
@@ -572,7 +572,7 @@ public class GameplaySettings
     public static OutfitDefinition GetOrAddOutfitDef(OutfitType type, string outfitId)
     {
         IEnumerator iter_outfitDefs;
-        iter_outfitDefs = UnityRuntimeServices.GetEnumerator((object) (instance.outfitDefs));
+        iter_outfitDefs = UnityRuntimeServices.GetEnumerator(instance.outfitDefs);
         while (iter_outfitDefs.MoveNext()) {
             OutfitDefinition od = ((OutfitDefinition)(RuntimeServices.Coerce(iter_outfitDefs.Current, typeof(OutfitDefinition))));
             if ((od.type == (int)type) && (od.GetName() == outfitId)) {
@@ -587,7 +587,7 @@ public class GameplaySettings
     public static OutfitDefinition GetOutfitDef(OutfitType type, string outfitId)
     {
         IEnumerator iter_outfitDefs;
-        iter_outfitDefs = UnityRuntimeServices.GetEnumerator((object) (instance.outfitDefs));
+        iter_outfitDefs = UnityRuntimeServices.GetEnumerator(instance.outfitDefs);
         while (iter_outfitDefs.MoveNext()) {
             OutfitDefinition od = ((OutfitDefinition)(RuntimeServices.Coerce(iter_outfitDefs.Current, typeof(OutfitDefinition))));
             if ((od.type == (int)type) && (od.GetName() == outfitId)) {
