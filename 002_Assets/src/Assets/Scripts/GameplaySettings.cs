@@ -530,8 +530,7 @@ public class GameplaySettings
     
     public static ArrayList GetWeapons(int weaponDefType)
     {
-        ArrayList retVal = instance.weaponDefs[RuntimeServices.NormalizeArrayIndex(instance.weaponDefs, weaponDefType)];
-        return retVal;
+        return instance.weaponDefs[RuntimeServices.NormalizeArrayIndex(instance.weaponDefs, weaponDefType)];
     }
     
     public static WeaponDefinition GetOrAddWeaponDef(string name, int type)
