@@ -107,7 +107,7 @@ public class GameState
     
     public static void AssertState(int state)
     {
-        if (!(GameState.gameState == state)) {
+        if (GameState.gameState != state) {
             throw new Exception(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Invalid state: ", GameState.gameState), " (should be: "), state), ")"));
         }
     }
