@@ -27,9 +27,7 @@ public class GameObjectSwitcher : MonoBehaviour
     
     private void DisableAllMeshes()
     {
-        UnityEngine.GameObject obj;
-        foreach (GameObject obj_loopVar in meshes) {
-            obj = obj_loopVar;
+        foreach (GameObject obj in meshes) {
             if (obj && obj.active) {
                 Utils.SetActiveChecked(obj.transform, false);
             }
