@@ -85,8 +85,7 @@ public class LevelXPCalc
 
 	public static ulong LevelToXP(ulong level)
 	{
-		int[] table = LevelXPCalc.leveltoxp;
-		return (ulong)table[RuntimeServices.NormalizeArrayIndex(table, (int)level)];
+		return (ulong)LevelXPCalc.leveltoxp[RuntimeServices.NormalizeArrayIndex(LevelXPCalc.leveltoxp, (int)level)];
 	}
 	
 	public static ulong XPToLevel(ulong xp)
@@ -94,8 +93,7 @@ public class LevelXPCalc
 		int i = Extensions.get_length(LevelXPCalc.leveltoxp) - 1;
 		for (int j = 0; j < Extensions.get_length(LevelXPCalc.leveltoxp); j++)
 		{
-			int[] table = LevelXPCalc.leveltoxp;
-			int num = table[RuntimeServices.NormalizeArrayIndex(table, j)];
+			int num = LevelXPCalc.leveltoxp[RuntimeServices.NormalizeArrayIndex(LevelXPCalc.leveltoxp, j)];
 			if (num > (long)xp)
 			{
 				return (ulong)j;
@@ -109,13 +107,11 @@ public static string LevelToRank(int level)
 
 		int next=level-1;
 		if (next<Extensions.get_length(leveltorank)){
-			string[] ranks = leveltorank;
-			return ranks[RuntimeServices.NormalizeArrayIndex(ranks, next)];
+			return leveltorank[RuntimeServices.NormalizeArrayIndex(leveltorank, next)];
 		}
 		else{
 			UnityEngine.Debug.Log("Maximum level exceeded!");
-			string[] ranks = leveltorank;
-			return ranks[RuntimeServices.NormalizeArrayIndex(ranks, leveltorank.Length-1)];
+			return leveltorank[RuntimeServices.NormalizeArrayIndex(leveltorank, leveltorank.Length-1)];
 		}
 	}
 }
