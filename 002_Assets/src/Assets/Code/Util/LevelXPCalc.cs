@@ -90,24 +90,24 @@ public class LevelXPCalc
 	
 	public static ulong XPToLevel(ulong xp)
 	{
-		int i = Extensions.get_length(LevelXPCalc.leveltoxp) - 1;
+		int lastLevel = Extensions.get_length(LevelXPCalc.leveltoxp) - 1;
 		for (int j = 0; j < Extensions.get_length(LevelXPCalc.leveltoxp); j++)
 		{
-			int num = LevelXPCalc.leveltoxp[RuntimeServices.NormalizeArrayIndex(LevelXPCalc.leveltoxp, j)];
-			if (num > (long)xp)
+			int levelXP = LevelXPCalc.leveltoxp[RuntimeServices.NormalizeArrayIndex(LevelXPCalc.leveltoxp, j)];
+			if (levelXP > (long)xp)
 			{
 				return (ulong)j;
 			}
 		}
-		return (ulong)i;
+		return (ulong)lastLevel;
 	}
 
 public static string LevelToRank(int level)
 	{
 
-		int next=level-1;
-		if (next<Extensions.get_length(leveltorank)){
-			return leveltorank[RuntimeServices.NormalizeArrayIndex(leveltorank, next)];
+		int rankIndex=level-1;
+		if (rankIndex<Extensions.get_length(leveltorank)){
+			return leveltorank[RuntimeServices.NormalizeArrayIndex(leveltorank, rankIndex)];
 		}
 		else{
 			UnityEngine.Debug.Log("Maximum level exceeded!");
