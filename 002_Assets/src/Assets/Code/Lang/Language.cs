@@ -47,7 +47,7 @@ public class Language
 		int count = 0;
 		XmlTextReader xr = null;
 		try {
-			path = (path as string).Substring(Extensions.get_length("file://"));
+			path = path.Substring(Extensions.get_length("file://"));
 			xr = new XmlTextReader(path);
 			xr.XmlResolver = null;
 		} catch (System.Exception e) {
@@ -109,7 +109,7 @@ public class Language
 		messages = langmap;
 		JFont jf = new JFont(www.data, wwwtex.texture);
 		SGUI.SetFont(jf);
-		if (doswitch == true)
+		if (doswitch)
 			GameState.SetState(GameState.INITIALIZED, GameState.INITIALIZED_2);
 		yield return null;
 	}
