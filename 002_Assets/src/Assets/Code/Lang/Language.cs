@@ -61,10 +61,10 @@ public class Language
 			if (xr.NodeType == XmlNodeType.Element && xr.Name == "msg") {
                 string key = xr.GetAttribute("name");
 				  
-                string val = xr.ReadInnerXml().Trim();
+                string message = xr.ReadInnerXml().Trim();
 
-				val = val.Replace ("\\n", "\n");
-				langmap[key] = val;
+				message = message.Replace ("\\n", "\n");
+				langmap[key] = message;
 				++count;
 			}
 			else xr.Read();
@@ -82,9 +82,9 @@ public class Language
 		object genericFontName = langmap["FONT_NAME"];
 		
 		// start loading the font
-		var p2 = Persistent.GetInstance();
+		var persistent = Persistent.GetInstance();
 		
-		p2.StartCoroutine(LoadFont( (string) (genericFontName), langmap, doswitch) );
+		persistent.StartCoroutine(LoadFont( (string) (genericFontName), langmap, doswitch) );
 		}
 	
 	static IEnumerator LoadFont(string fontName, Hashtable langmap, bool doswitch) {
