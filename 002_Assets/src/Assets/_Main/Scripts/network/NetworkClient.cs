@@ -392,9 +392,9 @@ public class NetworkClient : MonoBehaviour
 			throw new Exception ("Couldn't find field: " + fieldName + " of class " + type);
 		
 		
-		object obj = ProcessField(field, instance, input.Substring((fieldName + ";").Length));
+		string change = ProcessField(field, instance, input.Substring((fieldName + ";").Length));
 		
-		GenerateEvent(dataCode, fieldName, (string)obj, instanceID);
+		GenerateEvent(dataCode, fieldName, change, instanceID);
 		return true;
 	}
 
