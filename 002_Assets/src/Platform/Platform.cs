@@ -20,8 +20,8 @@ public class Platform : MonoBehaviour {
     public virtual void EvaluateBuyWeapon(string weaponId) { NYI(); }
     public virtual void EvaluateOutfit() { NYI(); }
     public virtual void PlatformUpdate() { NYI(); }
-    public virtual bool IsSteam() { NYI(); return new bool(); }
-    public virtual bool EnableHighscores() { NYI(); return new bool(); }
+    public virtual bool IsSteam() { NYI(); return false; }
+    public virtual bool EnableHighscores() { NYI(); return false; }
     public virtual void ResetAllStats() { NYI(); }
     public virtual void Main() {}
 }
