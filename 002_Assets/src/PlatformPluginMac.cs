@@ -8,8 +8,7 @@ public class PlatformPluginMac : PlatformPlugin {
 	public override void UnlockAchievement(eAchievement achievement) {}
 
 	public override int GetStatInt(eStat stat) {
-		int retVal = 0;
-		return retVal;
+		return 0;
 	}
 
 	public override void SetStatInt(eStat stat, int value) {}
