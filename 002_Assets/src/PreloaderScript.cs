@@ -47,7 +47,7 @@ public class PreloaderScript : MonoBehaviour {
 	}
 
 	public void FixedUpdate() {
-		if(errorState == false) {
+		if(!errorState) {
 			timer += Time.deltaTime;
 
 			while(timer > walkFrequency) {
@@ -68,7 +68,7 @@ public class PreloaderScript : MonoBehaviour {
 	public IEnumerator StartDownload() {
 		String cdnURL = Utils.GetDataPath("Game.unity3d");
 
-		if(Application.isEditor == true) {
+		if(Application.isEditor) {
 			//If we're in the editor, the data path points into our machines Application Data, therefore create another string pointing
 			//to the right location
 			cdnURL = Utils.GetDataPath("../FL_Aldelor_Bin/dev/Game.unity3d");
@@ -76,7 +76,7 @@ public class PreloaderScript : MonoBehaviour {
 
 		WWW www = new WWW(cdnURL);
 
-		while(www.isDone == false) {
+		while(!www.isDone) {
 			progress = www.progress;
 			loadingText = String.Format(loadingString, progress * 100);
 
