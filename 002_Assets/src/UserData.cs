@@ -97,7 +97,7 @@ public class UserData {
         }
 
     public bool IsEquipped(string weapon) {
-            foreach( string ua in equipped) if(ua == weapon) return true;
+            foreach( string name in equipped) if(name == weapon) return true;
             return false;
     }
 
@@ -120,9 +120,9 @@ public class UserData {
         int t = (int) type;
         String prefix = string.Empty + t + ":";
 
-        foreach( var ua in outfitEquipped) {
-            if(ua.StartsWith(prefix)) {
-                retVal.Add( Utils.ExtractNameFromOutfitUID(ua) );
+        foreach( var uid in outfitEquipped) {
+            if(uid.StartsWith(prefix)) {
+                retVal.Add( Utils.ExtractNameFromOutfitUID(uid) );
             }
         }
 
