@@ -103,8 +103,7 @@ public class UserData {
 
     public OutfitUserDataItem CreateOutfitUserDataItem(OutfitDefinition outfitDef) {
         String name = outfitDef.GetName();
-        int typeint = outfitDef.type;
-        String uid = Utils.MakeOutfitUID((OutfitType) typeint, name);
+        String uid = Utils.MakeOutfitUID((OutfitType) outfitDef.type, name);
 
         bool collected = ( outfitDef.purchaseCost == 0 && outfitDef.hollow_points == 0)
                 ? true
