@@ -8,7 +8,7 @@ public class UserDataDatabase
 	static string PREFIX = "ud.";
 	static int START_BLOOD_MONEY = 1000;
 	static int MAX_XP = 4949999;
-	static int ACCESSORY = 3;
+	static int ACCESSORY = (int)OutfitType.ACCESSORY;
 
 	private int bloodMoney;
 	private int xp;
@@ -109,7 +109,7 @@ public class UserDataDatabase
 	{
 		gameIdCounter++;
 		gameID = gameIdCounter;
-		gameDifficulty = Mathf.Clamp(difficulty, 0, 3);
+		gameDifficulty = Mathf.Clamp(difficulty, 0, (int)Difficulty.EXTREME);
 		gameLength = minutes;
 		gameRunning = true;
 		lastDifficultyPlayed = difficulty;
