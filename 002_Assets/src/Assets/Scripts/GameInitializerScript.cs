@@ -47,7 +47,7 @@ public class GameInitializerScript : MonoBehaviour
         gameOpt.gameID = Persistent.GetMissionDescriptors().FindBySceneName(Application.loadedLevelName).name;
         Persistent.SetGameOptions(gameOpt);
         int order = Persistent.GetMissionDescriptors().FindBySceneName(Application.loadedLevelName).order;
-        Persistent.GetNWC().StartGame(2,10,order);
+        Persistent.GetNWC().StartGame((int)Difficulty.HIGH,10,order);
     }
     
     public static bool InitState(int fromState, int state)
