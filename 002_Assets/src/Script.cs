@@ -9,9 +9,9 @@ public class MessageScript : MonoBehaviour {
 	String text = String.Empty;
 	int textLines = 0;
 	public GUISkin skin;
-	float timer = 1 * -1;
+	float timer = -1;
 	float  fadeOutTimePeriod = 1;
-	float fadeOutTimer = 1 * -1;
+	float fadeOutTimer = -1;
 	Vector4  labelBorders = new Vector4(36, 36, 36, 36);
 	float windowWidth = 760;
 	Vector2 windowAnchor = new Vector2(0.5f, 0.02f);
@@ -113,7 +113,7 @@ public class MessageScript : MonoBehaviour {
 		this.text = text;
 		textLines = checked(self.CountNewLines(text) + 1);
 		
-		isSpecial = !(this.text.IndexOf("$TIME") == -1);
+		isSpecial = this.text.IndexOf("$TIME") != -1;
 	}
 	
 	public void SetTimer(float timer) {
