@@ -31,10 +31,8 @@ public class MessageScript : MonoBehaviour {
 		
 		float windowAlpha = fadeOutTimer <= 0 ? 1 : fadeOutTimer / fadeOutTimePeriod;
 		Color fadedColor = GUI.color;
-		float appliedAlpha;
-		fadedColor.a = appliedAlpha = windowAlpha;
-		Color appliedColor;
-		GUI.color = appliedColor = fadedColor;
+		fadedColor.a = windowAlpha;
+		GUI.color = fadedColor;
 		
 		float lineHeight = GUI.skin.GetStyle("Label").lineHeight;
 		float mul = (Screen.height / 1024.0f);
@@ -109,9 +107,8 @@ public class MessageScript : MonoBehaviour {
 	}
 	
 	public void SetText(String text) {
-		MessageScript self = this;
 		this.text = text;
-		textLines = checked(self.CountNewLines(text) + 1);
+		textLines = checked(CountNewLines(text) + 1);
 		
 		isSpecial = this.text.IndexOf("$TIME") != -1;
 	}
