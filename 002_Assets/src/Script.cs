@@ -19,9 +19,9 @@ public class MessageScript : MonoBehaviour {
 	
 	static void SetMatrix(Vector2 offset, float scale) {
 		Quaternion zeroRotation = Quaternion.identity;
-		Vector3 scaleMatrix = new Vector3(scale, scale, 1);
+		Vector3 scaleVector = new Vector3(scale, scale, 1);
 		Vector3 translation = new Vector3(offset.x, offset.y, 0);
-		GUI.matrix = Matrix4x4.TRS(translation, zeroRotation, scaleMatrix);
+		GUI.matrix = Matrix4x4.TRS(translation, zeroRotation, scaleVector);
 	}
 	
 	public void OnGUI() {
