@@ -35,7 +35,7 @@ public class MessageScript : MonoBehaviour {
 		GUI.color = fadedColor;
 		
 		float lineHeight = GUI.skin.GetStyle("Label").lineHeight;
-		float mul = (Screen.height / 1024.0f);
+		float mul = (Screen.height / Persistent.magicScale);
 		
 		float wndWidth = windowWidth + labelBorders.x + labelBorders.z;
 		float wndHeight = lineHeight * textLines + labelBorders.y + labelBorders.w;
