@@ -201,7 +201,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 		UnityEngine.Vector3 localPos = playerTransform.InverseTransformDirection(earlyCalc);
 		localPos.y = 0;
 		float scale = radarRadiusHUD / UnityEngine.Mathf.Max(radarRadiusWorld, localPos.magnitude);
-		return new UnityEngine.Vector2(localPos.x * scale, ((-1.0F) * localPos.z) * scale);
+		return new UnityEngine.Vector2(localPos.x * scale, -localPos.z * scale);
 	}
 
 	public void DrawRadarBlip(UnityEngine.Vector2 radarCenter, UnityEngine.Transform playerTransform, UnityEngine.Transform objTrans, UnityEngine.Rect objRect)
@@ -313,12 +313,12 @@ public class FLHUD : UnityEngine.MonoBehaviour
 		drawer.SetCursor(new UnityEngine.Vector2(screenWidth / 2, screenHeight / 2));
 		UnityEngine.Vector2 size = UnityEngine.Mathf.Lerp(crosshairMinScale, crosshairMaxScale, crosshairFactor) * new UnityEngine.Vector2(crosshairRectV.width, crosshairRectV.height);
 		float spacer = UnityEngine.Mathf.Lerp(crosshairMinSpacer, crosshairMaxSpacer, crosshairFactor);
-		drawer.MoveCursor(new UnityEngine.Vector2(0, spacer * (-1.0F)));
+		drawer.MoveCursor(new UnityEngine.Vector2(0, -spacer));
 		drawer.Draw(crosshairRectV, size, Drawer.ALIGN_BOTTOMCENTER);
 		drawer.MoveCursor(new UnityEngine.Vector2(0, 2 * spacer));
 		drawer.Draw(crosshairRectV, size, Drawer.ALIGN_TOPCENTER);
 		UnityEngine.Vector2 size2 = new UnityEngine.Vector2(size.y, size.x);
-		drawer.MoveCursor(new UnityEngine.Vector2(spacer * (-1.0F), spacer * (-1.0F)));
+		drawer.MoveCursor(new UnityEngine.Vector2(-spacer, -spacer));
 		drawer.Draw(crosshairRectH, size2, Drawer.ALIGN_CENTERRIGHT);
 		drawer.MoveCursor(new UnityEngine.Vector2(2 * spacer, 0));
 		drawer.Draw(crosshairRectH, size2, Drawer.ALIGN_CENTERLEFT);
@@ -634,7 +634,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				float x = UnityEngine.Mathf.Sin(i * 0.25f * UnityEngine.Mathf.PI);
 				float y = UnityEngine.Mathf.Cos(i * 0.25f * UnityEngine.Mathf.PI);
 				drawer.SetCursor(new UnityEngine.Vector2(0.5f * UnityEngine.Screen.width, 0.5f * UnityEngine.Screen.height));
-				drawer.MoveCursor(new UnityEngine.Vector2(x * hitCircleRadius, y * (-1) * hitCircleRadius));
+				drawer.MoveCursor(new UnityEngine.Vector2(x * hitCircleRadius, -y * hitCircleRadius));
 				UnityEngine.Rect rect = hitDirectionRects[alignHitDirectionRects[i][0]];
 				drawer.Draw(rect, new UnityEngine.Vector2(hitCircleScale * rect.width, hitCircleScale * rect.height), Drawer.ALIGN_CENTER, alignHitDirectionRects[i][1]);
 			}
