@@ -457,7 +457,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 					tmpRect = drawer.Draw(timeLeftRect, Drawer.ALIGN_TOPLEFT);
 					drawer.Advance(0.5f, 0.5f);
 					int leftSec = (int)Persistent.playtimeLeft;
-					string timeString = string.Format("{0:00}:{1:00}", (int)(leftSec / 60), (int)(leftSec % 60));
+					string timeString = string.Format("{0:00}:{1:00}", leftSec / 60, leftSec % 60);
 					drawer.DrawText(timeString, Drawer.ALIGN_CENTER);
 				}
 
@@ -526,7 +526,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 
 				//draw weapon
 				WeaponHUDDef def = FindWeaponHUDDef(currentWeapon.GetName());
-				drawer.SetCursor(new UnityEngine.Vector2((float)screenWidth, (float)screenHeight));
+				drawer.SetCursor(new UnityEngine.Vector2(screenWidth, screenHeight));
 				drawer.MoveCursor(def.weaponSpacer);
 				tmpRect = drawer.Draw(def.weaponRect, Drawer.ALIGN_BOTTOMRIGHT);
 
