@@ -197,8 +197,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 
 	public UnityEngine.Vector2 ProjectMinimap(UnityEngine.Transform playerTransform, UnityEngine.Transform objTrans)
 	{
-		UnityEngine.Vector3 earlyCalc = objTrans.position - playerTransform.position;
-		UnityEngine.Vector3 localPos = playerTransform.InverseTransformDirection(earlyCalc);
+		UnityEngine.Vector3 localPos = playerTransform.InverseTransformDirection(objTrans.position - playerTransform.position);
 		localPos.y = 0;
 		float scale = radarRadiusHUD / UnityEngine.Mathf.Max(radarRadiusWorld, localPos.magnitude);
 		return new UnityEngine.Vector2(localPos.x * scale, -localPos.z * scale);
@@ -333,10 +332,9 @@ public class FLHUD : UnityEngine.MonoBehaviour
 			factor = character.GetHitPoints() / character.GetMaxHitPoints();
 		}
 
-		UnityEngine.Vector2 processedHealthAndXPBarSpacer = new UnityEngine.Vector2(healthAndXPBarSpacer.x, healthAndXPBarSpacer.y);
 		drawer.SetCursor(new UnityEngine.Vector2(0, UnityEngine.Screen.height));
-		drawer.MoveCursor(processedHealthAndXPBarSpacer);
-		UnityEngine.Rect healthAndXPBar = drawer.Draw(healthAndXPBarRect, Drawer.ALIGN_BOTTOMLEFT);
+		drawer.MoveCursor(healthAndXPBarSpacer);
+		drawer.Draw(healthAndXPBarRect, Drawer.ALIGN_BOTTOMLEFT);
 		UnityEngine.Vector2 scaledHealthBarSize = new UnityEngine.Vector2(healthBarRect.width * factor, healthBarRect.height);
 		drawer.SetCursor(new UnityEngine.Vector2(0, UnityEngine.Screen.height));
 		drawer.MoveCursor(healthSpacer);
@@ -685,8 +683,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 		UnityEngine.Vector2 processedChickenBossHealthFillupColorRect = new UnityEngine.Vector2(chickenBossHealthFillupColorRect.x, chickenBossHealthFillupColorRect.y);
 		processedChickenBossHealthFillupColorRect.y = chickenBossHealthFillupRect.height;
 		processedChickenBossHealthFillupColorRect.x = chickenBossHealthFillupRect.width * chickenBossHealthPercentage;
-		UnityEngine.Vector2 processedChickenBossHealthFillupSpacer = new UnityEngine.Vector2(chickenBossHealthFillupRect.x - chickenBossHealthRect.x, chickenBossHealthFillupRect.y - chickenBossHealthRect.y);
-		drawer.MoveCursor(processedChickenBossHealthFillupSpacer);
+		drawer.MoveCursor(new UnityEngine.Vector2(chickenBossHealthFillupRect.x - chickenBossHealthRect.x, chickenBossHealthFillupRect.y - chickenBossHealthRect.y));
 		drawer.Draw(chickenBossHealthFillupColorRect, processedChickenBossHealthFillupColorRect, Drawer.ALIGN_TOPLEFT);
 	}
 
