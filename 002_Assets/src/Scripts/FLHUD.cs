@@ -424,7 +424,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 
 			Persistent.GetInstance().DrawVignette();
 
-			if (tmpSystem.GetEndSequenceMode() == 0)
+			if (tmpSystem.GetEndSequenceMode() == FLSystem.ESM_INGAME)
 			{
 				if (townHallTransform != null)
 				{
