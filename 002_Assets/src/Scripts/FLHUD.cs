@@ -219,9 +219,9 @@ public class FLHUD : UnityEngine.MonoBehaviour
 
 	public UnityEngine.Rect GetAnimBucketRect(int index)
 	{
-		float tmpWidth = 0.25f * bucketTexture.width;
-		float tmpHeight = 0.25f * bucketTexture.height;
-		return new UnityEngine.Rect(index % 4 * tmpWidth, index / 4 * tmpHeight, tmpWidth, tmpHeight);
+		float cellWidth = 0.25f * bucketTexture.width;
+		float cellHeight = 0.25f * bucketTexture.height;
+		return new UnityEngine.Rect(index % 4 * cellWidth, index / 4 * cellHeight, cellWidth, cellHeight);
 	}
 
 	public void DrawScore()
