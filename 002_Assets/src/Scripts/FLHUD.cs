@@ -258,8 +258,8 @@ public class FLHUD : UnityEngine.MonoBehaviour
 		if (group.alpha > 0)
 		{
 			//store colors
-			float tColor = drawer.textColor.a;
-			float nColor = drawer.color.a;
+			float savedTextAlpha = drawer.textColor.a;
+			float savedAlpha = drawer.color.a;
 
 			drawer.textColor.a = group.alpha;
 			drawer.color.a = group.alpha;
@@ -278,8 +278,8 @@ public class FLHUD : UnityEngine.MonoBehaviour
 			drawer.MoveCursor(scoreGroupIconSpacer);
 
 			//restore colors
-			drawer.textColor.a = tColor;
-			drawer.color.a = nColor;
+			drawer.textColor.a = savedTextAlpha;
+			drawer.color.a = savedAlpha;
 		}
 
 		if (pair.alpha > 0)
