@@ -316,11 +316,11 @@ public class FLHUD : UnityEngine.MonoBehaviour
 		drawer.Draw(crosshairRectV, size, Drawer.ALIGN_BOTTOMCENTER);
 		drawer.MoveCursor(new UnityEngine.Vector2(0, 2 * spacer));
 		drawer.Draw(crosshairRectV, size, Drawer.ALIGN_TOPCENTER);
-		UnityEngine.Vector2 size2 = new UnityEngine.Vector2(size.y, size.x);
+		UnityEngine.Vector2 sizeH = new UnityEngine.Vector2(size.y, size.x);
 		drawer.MoveCursor(new UnityEngine.Vector2(-spacer, -spacer));
-		drawer.Draw(crosshairRectH, size2, Drawer.ALIGN_CENTERRIGHT);
+		drawer.Draw(crosshairRectH, sizeH, Drawer.ALIGN_CENTERRIGHT);
 		drawer.MoveCursor(new UnityEngine.Vector2(2 * spacer, 0));
-		drawer.Draw(crosshairRectH, size2, Drawer.ALIGN_CENTERLEFT);
+		drawer.Draw(crosshairRectH, sizeH, Drawer.ALIGN_CENTERLEFT);
 	}
 
 	public void DrawHealthAndXPAndLevel()
