@@ -395,15 +395,15 @@ public class FLHUD : UnityEngine.MonoBehaviour
 	public void OnGUI()
 	{
 		UnityEngine.GUI.skin = skin;
-		FLSystem tmpSystem = FLSystem.GetInstance();
+		FLSystem flSystem = FLSystem.GetInstance();
 
 		if (UnityEngine.Event.current.type == UnityEngine.EventType.Repaint)
 		{
 			int screenWidth = UnityEngine.Screen.width;
 			int screenHeight = UnityEngine.Screen.height;
-			ThirdPersonController character = tmpSystem.GetPlayerController();
+			ThirdPersonController character = flSystem.GetPlayerController();
 			bool zoomedCamera = false;
-			if (character != null && currentWeapon.GetName() == "Sniper" && character.IsZoomedCamera() && tmpSystem.GetEndSequenceMode() == FLSystem.ESM_INGAME)
+			if (character != null && currentWeapon.GetName() == "Sniper" && character.IsZoomedCamera() && flSystem.GetEndSequenceMode() == FLSystem.ESM_INGAME)
 			{
 				zoomedCamera = true;
 			}
@@ -413,7 +413,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				DrawSniperOverlay();
 			}
 
-			UnityEngine.Rect tmpRect = new UnityEngine.Rect();
+			UnityEngine.Rect drawnRect = new UnityEngine.Rect();
 			if (character != null)
 			{
 				float hurtFactor = 1.0F - character.GetHitPoints() / character.GetMaxHitPoints();
@@ -424,18 +424,18 @@ public class FLHUD : UnityEngine.MonoBehaviour
 
 			Persistent.GetInstance().DrawVignette();
 
-			if (tmpSystem.GetEndSequenceMode() == FLSystem.ESM_INGAME)
+			if (flSystem.GetEndSequenceMode() == FLSystem.ESM_INGAME)
 			{
 				if (townHallTransform != null)
 				{
-					drawer.SetCursor(new UnityEngine.Vector2(tmpRect.x + tmpRect.width, 0.0f));
+					drawer.SetCursor(new UnityEngine.Vector2(drawnRect.x + drawnRect.width, 0.0f));
 					drawer.MoveCursor(civiliansLeftSpacer);
 					drawer.Draw(civiliansLeftRect, Drawer.ALIGN_TOPLEFT);
 					drawer.MoveCursor(civiliansLeftTextSpacer);
 					drawer.DrawText(string.Format("{0,2}/{1,2}", civiliansLeft, GameplaySettings.GetGlobals().GetCivilianCount()), Drawer.ALIGN_TOPLEFT);
 					drawer.SetCursor(new UnityEngine.Vector2(0, 0));
 					drawer.MoveCursor(entranceSpacer);
-					tmpRect = drawer.Draw(entranceRects[entranceState], Drawer.ALIGN_TOPLEFT);
+					drawnRect = drawer.Draw(entranceRects[entranceState], Drawer.ALIGN_TOPLEFT);
 				}
 
 				DrawScore();
@@ -452,7 +452,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				{
 					drawer.SetCursor(new UnityEngine.Vector2(0, 0));
 					drawer.MoveCursor(timeLeftSpacer);
-					tmpRect = drawer.Draw(timeLeftRect, Drawer.ALIGN_TOPLEFT);
+					drawnRect = drawer.Draw(timeLeftRect, Drawer.ALIGN_TOPLEFT);
 					drawer.Advance(0.5f, 0.5f);
 					int leftSec = (int)Persistent.playtimeLeft;
 					string timeString = string.Format("{0:00}:{1:00}", leftSec / 60, leftSec % 60);
@@ -462,9 +462,9 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				drawer.SetCursor(new UnityEngine.Vector2(screenWidth, 0));
 				drawer.MoveCursor(radarSpacer);
 
-				tmpRect = drawer.Draw(radarRect, Drawer.ALIGN_TOPRIGHT);
-				UnityEngine.Transform playerTransform = tmpSystem.GetPlayer().transform;
-				UnityEngine.Vector2 radarCenter = GetCenter(tmpRect);
+				drawnRect = drawer.Draw(radarRect, Drawer.ALIGN_TOPRIGHT);
+				UnityEngine.Transform playerTransform = flSystem.GetPlayer().transform;
+				UnityEngine.Vector2 radarCenter = GetCenter(drawnRect);
 				if (townHallTransform != null)
 				{
 					DrawRadarBlip(radarCenter, playerTransform, townHallTransform, townhallBlipRect);
@@ -526,9 +526,9 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				WeaponHUDDef def = FindWeaponHUDDef(currentWeapon.GetName());
 				drawer.SetCursor(new UnityEngine.Vector2(screenWidth, screenHeight));
 				drawer.MoveCursor(def.weaponSpacer);
-				tmpRect = drawer.Draw(def.weaponRect, Drawer.ALIGN_BOTTOMRIGHT);
+				drawnRect = drawer.Draw(def.weaponRect, Drawer.ALIGN_BOTTOMRIGHT);
 
-				drawer.SetCursor(new UnityEngine.Vector2(tmpRect.x, tmpRect.y));
+				drawer.SetCursor(new UnityEngine.Vector2(drawnRect.x, drawnRect.y));
 				drawer.MoveCursor(def.ammoSpacer);
 				int clipAmmo = currentWeapon.GetClipAmmo();
 				int clipSize = currentWeapon.GetClipSize();
@@ -552,7 +552,7 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				if (draw2DoMagBar)
 				{
 					int clips = (currentWeapon.GetAmmo() / clipSize);
-					drawer.SetCursor(new UnityEngine.Vector2(tmpRect.x, tmpRect.y));
+					drawer.SetCursor(new UnityEngine.Vector2(drawnRect.x, drawnRect.y));
 					drawer.MoveCursor(def.clipSpacer);
 					drawer.DrawText(string.Empty + clips, Drawer.ALIGN_CENTER);
 				}
