@@ -533,23 +533,23 @@ public class FLHUD : UnityEngine.MonoBehaviour
 				int clipAmmo = currentWeapon.GetClipAmmo();
 				int clipSize = currentWeapon.GetClipSize();
 				string weaponName = currentWeapon.GetName();
-				bool draw2DoMagBar = weaponName == "Famas" || weaponName == "M4" || weaponName == "MAC10" ||
+				bool drawClipCount = weaponName == "Famas" || weaponName == "M4" || weaponName == "MAC10" ||
 					weaponName == "Sniper" || weaponName == "Shotgun" || weaponName == "DualMAC10";
 
-				bool drawMagText = draw2DoMagBar || weaponName == "Pistol" || weaponName == "DualPistol";
-				if (drawMagText)
+				bool drawMagBar = drawClipCount || weaponName == "Pistol" || weaponName == "DualPistol";
+				if (drawMagBar)
 				{
-					int dummyBullets = clipSize - clipAmmo;
+					int spentBullets = clipSize - clipAmmo;
 
 					if (weaponName == "DualMAC10" || weaponName == "DualPistol")
 					{
-						dummyBullets /= 2;
+						spentBullets /= 2;
 					}
 
-					drawer.Draw(blackPixelRect, new UnityEngine.Vector2(def.ammoSize.x, def.ammoSize.y * dummyBullets), Drawer.ALIGN_TOPLEFT);
+					drawer.Draw(blackPixelRect, new UnityEngine.Vector2(def.ammoSize.x, def.ammoSize.y * spentBullets), Drawer.ALIGN_TOPLEFT);
 				}
 
-				if (draw2DoMagBar)
+				if (drawClipCount)
 				{
 					int clips = (currentWeapon.GetAmmo() / clipSize);
 					drawer.SetCursor(new UnityEngine.Vector2(drawnRect.x, drawnRect.y));
