@@ -680,11 +680,11 @@ public class FLHUD : UnityEngine.MonoBehaviour
 	{
 		drawer.SetCursor(chickenBossHealthPos);
 		drawer.Draw(chickenBossHealthRect, Drawer.ALIGN_TOPLEFT);
-		UnityEngine.Vector2 processedChickenBossHealthFillupColorRect = new UnityEngine.Vector2(chickenBossHealthFillupColorRect.x, chickenBossHealthFillupColorRect.y);
-		processedChickenBossHealthFillupColorRect.y = chickenBossHealthFillupRect.height;
-		processedChickenBossHealthFillupColorRect.x = chickenBossHealthFillupRect.width * chickenBossHealthPercentage;
+		UnityEngine.Vector2 fillupSize = new UnityEngine.Vector2(chickenBossHealthFillupColorRect.x, chickenBossHealthFillupColorRect.y);
+		fillupSize.y = chickenBossHealthFillupRect.height;
+		fillupSize.x = chickenBossHealthFillupRect.width * chickenBossHealthPercentage;
 		drawer.MoveCursor(new UnityEngine.Vector2(chickenBossHealthFillupRect.x - chickenBossHealthRect.x, chickenBossHealthFillupRect.y - chickenBossHealthRect.y));
-		drawer.Draw(chickenBossHealthFillupColorRect, processedChickenBossHealthFillupColorRect, Drawer.ALIGN_TOPLEFT);
+		drawer.Draw(chickenBossHealthFillupColorRect, fillupSize, Drawer.ALIGN_TOPLEFT);
 	}
 
 	public void SetChickenBossHealthPercentage(float health)
