@@ -81,7 +81,7 @@ public class FLMenu : MonoBehaviour {
 			{
 				// Wobble from mouse
 				this.wobbleVector.x = Mathf.Clamp(Input.GetAxis("Mouse Y") * this.wobbleMouseMultiplier + this.wobbleVector.x,
-				                                  this.wobbleMouseMargin * -1, this.wobbleMouseMargin);
+				                                  -this.wobbleMouseMargin, this.wobbleMouseMargin);
 
 				this.wobbleVector.x = this.wobbleVector.x * (1.0f - Time.deltaTime * this.wobbleMouseDecay);
 
