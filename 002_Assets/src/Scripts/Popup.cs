@@ -163,7 +163,7 @@ public class Popup {
 				isDone = true;
 				Sounds.PlayerPlay(MenuSounds.instance.select);
 			}
-			y = (float)(r.y + r.height);
+			y = r.y + r.height;
 		}
 		
 		windowSize.y = y;
