@@ -85,18 +85,18 @@ public class Popup {
 			if (l.Length > config.maxLineLength) {
 				while (l.Length > config.maxLineLength) {
 					int index = l.LastIndexOf(" "[0], config.maxLineLength);
-					string tmp = string.Empty;
+					string part = string.Empty;
 					
 					if (index == -1) {
-						tmp = l.Substring(0, config.maxLineLength);
-						l = l.Substring(tmp.Length);
+						part = l.Substring(0, config.maxLineLength);
+						l = l.Substring(part.Length);
 					}
 					else {
-						tmp = l.Substring(0, index);
-						l = l.Substring(tmp.Length + " ".Length);
+						part = l.Substring(0, index);
+						l = l.Substring(part.Length + " ".Length);
 					}
 					
-					lines_new.Add(tmp);
+					lines_new.Add(part);
 				}
 				if (l.Length > 0) lines_new.Add(l);
 			}
