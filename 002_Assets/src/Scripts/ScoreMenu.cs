@@ -224,11 +224,11 @@ public class ScoreMenu : MissionBaseMenu {
 					Sounds.PlayerPlayLooped(ScoreSounds.instance.scoreCounter);
 				}
 				
-				int decreaseNum = (int)Mathf.Ceil(result.finalScore / 100);
-				if (decreaseNum == 0) decreaseNum = 1;
+				int minIncrease = (int)Mathf.Ceil(result.finalScore / 100);
+				if (minIncrease == 0) minIncrease = 1;
 				
 				int increase = (int)((result.finalScore - result.currentScore) * Time.deltaTime);
-				if (increase < decreaseNum) increase = decreaseNum;
+				if (increase < minIncrease) increase = minIncrease;
 				
 				result.currentScore = result.currentScore + increase;
 				
