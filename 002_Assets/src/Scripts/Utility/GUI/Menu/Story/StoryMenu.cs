@@ -87,9 +87,9 @@ public class StoryMenu : MissionBaseMenu
 		GUI.matrix = Matrix4x4.identity;
 		
 		
-		float s = (1.0f * Screen.width / Screen.height);
+		float screenRatio = (1.0f * Screen.width / Screen.height);
 		float targetRatio = 1.6f;
-		float scale = targetRatio / s;
+		float scale = targetRatio / screenRatio;
 				
 		if(storyIndex < storyTextures.Length)
 		{
