@@ -94,28 +94,28 @@ public class StoryMenu : MissionBaseMenu
 		if(storyIndex < storyTextures.Length)
 		{
 			// stretch the texture as large as possible
-			Rect r1 = new Rect (0, 0, Screen.width, Screen.height);
+			Rect storyTextureRect = new Rect (0, 0, Screen.width, Screen.height);
 			if (scale < 1)
 			{
 				float dx = (1 - scale) * Screen.width;
-				r1.x = 0.5f*dx;
-				r1.width -= dx;
+				storyTextureRect.x = 0.5f*dx;
+				storyTextureRect.width -= dx;
 			}
 			else if (scale > 1)
 			{
 				float dy = (scale - 1) * Screen.height;
-				r1.y = 0.5f*dy;
-				r1.height -= dy;
+				storyTextureRect.y = 0.5f*dy;
+				storyTextureRect.height -= dy;
 			}
-			Graphics.DrawTexture(r1, storyTextures[storyIndex], Utils.UVRect1024(0,0,1024,640),0,0,0,0);
+			Graphics.DrawTexture(storyTextureRect, storyTextures[storyIndex], Utils.UVRect1024(0,0,1024,640),0,0,0,0);
 			
-			Rect r2 = new Rect();
-			r2.x = Screen.width * storyMenuConfig.storyRect.x / 100.0f;
-			r2.y = Screen.height * storyMenuConfig.storyRect.y / 100.0f;
-			r2.width = Screen.width * storyMenuConfig.storyRect.width / 100.0f;
-			r2.height = Screen.height * storyMenuConfig.storyRect.height / 100.0f;
+			Rect storyLabelRect = new Rect();
+			storyLabelRect.x = Screen.width * storyMenuConfig.storyRect.x / 100.0f;
+			storyLabelRect.y = Screen.height * storyMenuConfig.storyRect.y / 100.0f;
+			storyLabelRect.width = Screen.width * storyMenuConfig.storyRect.width / 100.0f;
+			storyLabelRect.height = Screen.height * storyMenuConfig.storyRect.height / 100.0f;
 			
-			SGUI.Label(r2, Language.Get(storyDescriptions[storyIndex]), storyMenuConfig.storyLabelStyle);
+			SGUI.Label(storyLabelRect, Language.Get(storyDescriptions[storyIndex]), storyMenuConfig.storyLabelStyle);
 		}
 		else 
 		{
