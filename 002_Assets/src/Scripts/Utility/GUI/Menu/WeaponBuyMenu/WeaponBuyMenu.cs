@@ -117,10 +117,10 @@ public class WeaponBuyMenu : MissionBaseMenu
 		{
 			if (weaponDef.type == GameplaySettings.WT_PRIMARY)
 			{
-				MenuWeaponDescriptor r = GetMenuWeaponDescriptorByName(weaponDef.GetName());
-				WeaponUserData wup = UserData.GetInstance().GetWeaponUserDataByName(weaponDef.GetName());
+				MenuWeaponDescriptor weaponDescriptor = GetMenuWeaponDescriptorByName(weaponDef.GetName());
+				WeaponUserData weaponUserData = UserData.GetInstance().GetWeaponUserDataByName(weaponDef.GetName());
 	
-				itemList.Add(new WeaponBuyItem(weaponDef, r, wup));
+				itemList.Add(new WeaponBuyItem(weaponDef, weaponDescriptor, weaponUserData));
 			}
 		}
 		
@@ -140,9 +140,9 @@ public class WeaponBuyMenu : MissionBaseMenu
 		{
 			if (weaponDef.type == GameplaySettings.WT_SECONDARY)
 			{
-				MenuWeaponDescriptor r = GetMenuWeaponDescriptorByName(weaponDef.GetName());
-				WeaponUserData wup = UserData.GetInstance().GetWeaponUserDataByName(weaponDef.GetName());
-				itemList.Add(new WeaponBuyItem(weaponDef, r, wup));
+				MenuWeaponDescriptor weaponDescriptor = GetMenuWeaponDescriptorByName(weaponDef.GetName());
+				WeaponUserData weaponUserData = UserData.GetInstance().GetWeaponUserDataByName(weaponDef.GetName());
+				itemList.Add(new WeaponBuyItem(weaponDef, weaponDescriptor, weaponUserData));
 			}
 		}
 
@@ -162,10 +162,10 @@ public class WeaponBuyMenu : MissionBaseMenu
 		{
 			if (weaponDef.type == GameplaySettings.WT_SPECIAL)
 			{
-				MenuWeaponDescriptor r = GetMenuWeaponDescriptorByName(weaponDef.GetName());
-				WeaponUserData wup = UserData.GetInstance().GetWeaponUserDataByName(weaponDef.GetName());
+				MenuWeaponDescriptor weaponDescriptor = GetMenuWeaponDescriptorByName(weaponDef.GetName());
+				WeaponUserData weaponUserData = UserData.GetInstance().GetWeaponUserDataByName(weaponDef.GetName());
 	
-				itemList.Add(new WeaponBuyItem(weaponDef, r, wup));
+				itemList.Add(new WeaponBuyItem(weaponDef, weaponDescriptor, weaponUserData));
 			}
 		}
 
@@ -226,12 +226,12 @@ public class WeaponBuyMenu : MissionBaseMenu
 		if (weaponItem == null)
 			return;
 
-		WeaponUserData wup = weaponItem.GetWeaponUserData();
+		WeaponUserData weaponUserData = weaponItem.GetWeaponUserData();
 		WeaponDefinition weaponDef = weaponItem.GetWeaponDef();
 				
 		if ((weaponItem.IsCollected()) && (!weaponItem.IsEquipped()))
 			equippedButtonEnabled = true;
-		if ((weaponItem.IsCollected()) && (weaponDef.GetMaxAmmo() > wup.ammo) && (weaponDef.GetMaxAmmo() != 0))
+		if ((weaponItem.IsCollected()) && (weaponDef.GetMaxAmmo() > weaponUserData.ammo) && (weaponDef.GetMaxAmmo() != 0))
 			buyAmmoButtonEnabled = true;
 	}
 
