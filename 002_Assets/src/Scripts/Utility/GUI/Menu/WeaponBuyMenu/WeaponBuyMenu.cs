@@ -346,18 +346,18 @@ public class WeaponBuyMenu : MissionBaseMenu
 		if (!equippedButtonEnabled)
 			GUI.enabled = false;
 		// equip
-		GUIStyle bs = GetButtonStyle();
-		Color textColor = bs.normal.textColor;
-		Color textColorOver = bs.hover.textColor;
-		bs.normal.textColor = weaponBuyConfig.equipButtonTextColor;
-		bs.hover.textColor = weaponBuyConfig.equipButtonTextColor;
+		GUIStyle buttonStyle = GetButtonStyle();
+		Color textColor = buttonStyle.normal.textColor;
+		Color textColorOver = buttonStyle.hover.textColor;
+		buttonStyle.normal.textColor = weaponBuyConfig.equipButtonTextColor;
+		buttonStyle.hover.textColor = weaponBuyConfig.equipButtonTextColor;
 		if (SGUI.Button(weaponBuyConfig.equipButtonRect, Language.Get("MENU_WEAPON_BUY_BUTTON_EQUIP"), GetButtonStyle()))
 		{
 			RequestEquipWeapon();
 			PlaySelectSound();
 		}
-		bs.normal.textColor = textColor;
-		bs.hover.textColor = textColorOver;
+		buttonStyle.normal.textColor = textColor;
+		buttonStyle.hover.textColor = textColorOver;
 		if (!equippedButtonEnabled)
 			GUI.enabled = wasEnabled;
 
