@@ -15,7 +15,7 @@ public class ShowBoneXTransform : MonoBehaviour
 		float tX = transform.localPosition.x;
 		GameObject.Find("/DebugText").guiText.text += "\n" + name + ": " + tX;
 
-		if (tX < (10*-1) || tX > (1*-1))
+		if (tX < -10 || tX > -1)
 			Debug.Log("out of bound: " + name + " -> " + tX);	
 	}
 }
