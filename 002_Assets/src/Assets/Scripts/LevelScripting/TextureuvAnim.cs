@@ -10,14 +10,13 @@ public class TextureuvAnim : MonoBehaviour
 
 	public void Update()
 	{
-		var truthy = true;
 		var offset = Time.time * scrollSpeed % 1;
 
-		if (u == truthy && v == truthy)
+		if (u && v)
 			renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, offset));
-		else if (u == truthy)
+		else if (u)
 			renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, 0));
-		else if (v == truthy)
+		else if (v)
 			renderer.material.SetTextureOffset("_MainTex", new Vector2(0, offset));
 	}
 }
