@@ -36,9 +36,9 @@ public class FadeOutPrefab : MonoBehaviour
 
 	public void Update()
 	{
-		var min = Time.time - startTime;
+		var elapsed = Time.time - startTime;
 		
-		if (min > startFade)
+		if (elapsed > startFade)
 		{
 			if (!isMaterialReplaced)
 			{
@@ -46,13 +46,13 @@ public class FadeOutPrefab : MonoBehaviour
 				isMaterialReplaced = true;
 			}
 		
-			if (min > endFade)
+			if (elapsed > endFade)
 			{
 				Destroy(gameObject);
 			}
 			else
 			{
-				var alpha = 1.0f - ((min - startFade) / (endFade - startFade));
+				var alpha = 1.0f - ((elapsed - startFade) / (endFade - startFade));
 
 				foreach (var r in renderers)
 				{
