@@ -21,7 +21,7 @@ public class FadeOutPrefab : MonoBehaviour
 	{
 		foreach (var r in renderers)
 		{
-			var tex = (Texture)r.material.mainTexture;
+			var tex = r.material.mainTexture;
 			var col = r.material.color;
 			var mat = new Material(Shader.Find("Transparent/Diffuse"));
 			
