@@ -14,12 +14,12 @@ public class BomberScript : MonoBehaviour
 			return;  // the clip is shared: the first bomber has added its events
 
 		AnimationEvent animEvent = null;
-		var fps = (107/30f); // bomber.maya -> 107 frames / 30 fps
+		var lastFrameTime = (107/30f); // bomber.maya -> 107 frames / 30 fps
 
-		foreach (var delta in new[]{fps-0.1f, fps-0.05f, fps})
+		foreach (var time in new[]{lastFrameTime-0.1f, lastFrameTime-0.05f, lastFrameTime})
 		{
 			animEvent = new AnimationEvent();
-			animEvent.time = delta;
+			animEvent.time = time;
 			animEvent.functionName = "DropBomb";
 			animation.clip.AddEvent(animEvent);
 		}
