@@ -90,7 +90,7 @@ public class ExplodingEggScript : MonoBehaviour
 
 	public void OnCollisionEnter(Collision collision)
 	{
-		var go = collision.gameObject as GameObject;
+		var go = collision.gameObject;
 		
 		if (go && go.tag == "Terrain")
 		{
