@@ -108,9 +108,9 @@ public class ExplodingEggScript : MonoBehaviour
 	
 	private void ActivatePrut(bool active)
 	{
-		var pruit = Utils.Find(transform, "CloacaPrutSliert");
+		var cloacaPrutSliert = Utils.Find(transform, "CloacaPrutSliert");
 	
-		if (pruit)
-			Utils.SetActiveChecked(pruit.transform, active);
+		if (cloacaPrutSliert)
+			Utils.SetActiveChecked(cloacaPrutSliert.transform, active);
 	}
 }
