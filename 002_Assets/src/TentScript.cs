@@ -14,7 +14,7 @@ public class PickupDef {
 public class TentScript : MonoBehaviour {
     public float collisionRadiusSquared = 100;
     public float pickupsTimeout = 60;
-    public Vector3 planePos = new Vector3(8,25.8f,88.8f * -1);
+    public Vector3 planePos = new Vector3(8,25.8f,-88.8f);
     public GameObject ammoPickupPrefab;
     public GameObject repairPickupPrefab;
     public GameObject supportAircraftPrefab;
