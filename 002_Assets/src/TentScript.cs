@@ -56,8 +56,8 @@ public class TentScript : MonoBehaviour {
 
 	            GameObject player = flsys.GetPlayer();
 
-	            float distance = (transform.position - player.transform.position).sqrMagnitude;
-	            if(distance < collisionRadiusSquared) {
+	            float distanceSquared = (transform.position - player.transform.position).sqrMagnitude;
+	            if(distanceSquared < collisionRadiusSquared) {
 	                pickupsTimer = float.PositiveInfinity; // hack to prevent double drop
 
 	                Persistent.GetNWC().RequestSupplies();
@@ -67,9 +67,9 @@ public class TentScript : MonoBehaviour {
     }
 
     public void StartDropPickups(string[] tokens) {
-        int num = Utils.ParseInt(tokens[1]);    
+        int dropCount = Utils.ParseInt(tokens[1]);    
                 int index = 2;
-        for (int i = 0; i < num; ++i) {          
+        for (int i = 0; i < dropCount; ++i) {          
                         string type = tokens[index++];
 			PickupDef p = new PickupDef();
                         p.timeout = Utils.ParseFloat(tokens[index++]);
@@ -80,12 +80,12 @@ public class TentScript : MonoBehaviour {
                 	else if(type == "Ammo") {
                 	        p.type = PickupType.Ammo;
                 	        p.drop = transform.Find("DropAmmo");
-                                int num2 = Utils.ParseInt(tokens[index++]);
+                                int weaponCount = Utils.ParseInt(tokens[index++]);
        				var list =  new UnityScript.Lang.Array();
-                                for (int j = 0; j < num2; j++) {
+                                for (int j = 0; j < weaponCount; j++) {
                                         string weaponName = tokens[index++];
-                                        int n = Utils.ParseInt(tokens[index++]);
-                                       	list.Add(new AmmoTuple(weaponName, n));
+                                        int ammoCount = Utils.ParseInt(tokens[index++]);
+                                       	list.Add(new AmmoTuple(weaponName, ammoCount));
                                 }
                                 p.values = list.ToBuiltin( typeof( AmmoTuple ) );
                 	}
