@@ -21,7 +21,7 @@ public class EnemyScript : MonoBehaviour
 	public int runSpeed = 30;
 
 	static Vector2 dynamitePoint1 = new Vector2(0.3030518f, 1.624852f);
-	static Vector2 dynamitePoint2 = new Vector2(0.3946766f*-1, 1.055058f);
+	static Vector2 dynamitePoint2 = new Vector2(-0.3946766f, 1.055058f);
 
 	public EnemyType enemyType = EnemyType.AK47;
 
@@ -378,7 +378,7 @@ public class EnemyScript : MonoBehaviour
 	//Takes a view vector as input, which describes the enemy's vector to the player. Calculates the angles
 	//and sets the shooting animation to it (initially, the enemy always looks down)
 	void SetAim(Vector3 vec) {
-		float angle = Quaternion.LookRotation(vec).eulerAngles.x * -1;
+		float angle = -Quaternion.LookRotation(vec).eulerAngles.x;
 		//why?! cause that's how the animations are set
 		animator.SetAimRotation(angle);
 	}
@@ -477,11 +477,11 @@ public class EnemyScript : MonoBehaviour
 			//Are we this stupid, that we cannot find the player?? (Or is he dead?) go blow the fucking door
 			Vector3[] doorPoints = new Vector3[]{
 				colBounds.center,
-				colBounds.center + new Vector3(0, 0, colBounds.extents.z*-1),
+				colBounds.center + new Vector3(0, 0, -colBounds.extents.z),
 				colBounds.center + new Vector3(0, 0, colBounds.extents.z),
-				colBounds.center + new Vector3(0, colBounds.extents.y*-1, 0),
+				colBounds.center + new Vector3(0, -colBounds.extents.y, 0),
 				colBounds.center + new Vector3(0, colBounds.extents.y, 0),
-				colBounds.center + new Vector3(colBounds.extents.x*-1, 0, 0),
+				colBounds.center + new Vector3(-colBounds.extents.x, 0, 0),
 				colBounds.center + new Vector3(colBounds.extents.x, 0, 0)
 			};
 			for (int i=0;i<doorPoints.Length;i++) {
