@@ -530,7 +530,7 @@ public class EnemyScript : MonoBehaviour
 		if (!flSystem) return;
 
 		//if the player died, stop all enemies
-		if (flSystem.GetEndSequenceMode() != 0) {
+		if (flSystem.GetEndSequenceMode() != FLSystem.ESM_INGAME) {
 			//player is dead FULLSTOP!
 			SetWalkSpeed(0);
 		}else{
