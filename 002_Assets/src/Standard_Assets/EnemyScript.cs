@@ -40,7 +40,7 @@ public class EnemyScript : MonoBehaviour
 	public float extraShootTime = 1; 
 	public float shootVariation = 1;
 
-	static float fouroverPi = 4 / (float)3.141592657;
+	static float fouroverPi = 4 / Mathf.PI;
 
 	//characterOffset is applied to the world position when the rayCast is made to hit the player.
 	//This offset is needed to target the center of the body when the height of the controller changes
