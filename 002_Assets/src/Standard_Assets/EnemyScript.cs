@@ -112,7 +112,7 @@ public class EnemyScript : MonoBehaviour
 		}
 	}
 	
-	void HandleDamage(object localPos, int damage) {
+	void HandleDamage(Vector3 localPos, int damage) {
 		hitPoints -= damage;
 
 		ValidateDiffuseTexture();
@@ -125,7 +125,7 @@ public class EnemyScript : MonoBehaviour
 			Destroy(GetComponent(typeof(CharacterController)));
 		}else{
 			PlayHitSound();
-			animator.Hit((Vector3) localPos);
+			animator.Hit(localPos);
 		}
 	}
 	
