@@ -522,7 +522,7 @@ public class EnemyScript : MonoBehaviour
 		weapon.SetShowWeapon(false);
 		Destroy(GetComponent(typeof(CharacterController)));
 		Material mat = skinnedMeshRenderer.material;
-		FadeOutAndDestroy((Texture) mat.mainTexture);
+		FadeOutAndDestroy(mat.mainTexture);
 	}
 	
 	public void Update () {
