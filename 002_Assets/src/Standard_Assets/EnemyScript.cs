@@ -328,21 +328,21 @@ public class EnemyScript : MonoBehaviour
 					//rpg is too high
 					if (weapon.name == "RPG") aimPoint.y = aimPoint.y - 1.7f;
 
-					Vector3 missileTemp = weapon.nozzleNode.position;
+					Vector3 shotOrigin = weapon.nozzleNode.position;
 					//missile is rocket
 					if (weapon.name == "RPG") {
 
-						Vector3 projVec = aimPoint - missileTemp;
+						Vector3 projVec = aimPoint - shotOrigin;
 
 						//spawn the projectile at 1/4 of the vector
-						missileTemp = missileTemp + projVec * 0.25f;
+						shotOrigin = shotOrigin + projVec * 0.25f;
 
-						FLSystem.GetInstance().SpawnRocket(missileTemp, projVec);
+						FLSystem.GetInstance().SpawnRocket(shotOrigin, projVec);
 
 					}else{
 						RaycastHit hitShot = new RaycastHit();
-						Vector3 direction = aimPoint - missileTemp;
-						if (Physics.Raycast(missileTemp, direction, out hitShot, Mathf.Infinity)) {
+						Vector3 direction = aimPoint - shotOrigin;
+						if (Physics.Raycast(shotOrigin, direction, out hitShot, Mathf.Infinity)) {
 							FLSystem.GetInstance().EmitImpact(hitShot.point, hitShot.collider.tag);
 							if (hitShot.collider.tag == "Player"){
 								ThirdPersonController pc = FLSystem.GetInstance().GetPlayerController();
