@@ -8,7 +8,7 @@ public class FLSystem : MonoBehaviour
 {
     public static float exploderApproachTownhallRadius = 50f;
     public static bool allowWeaponSwitch = true;
-    public static float playerGravity = 20f * -1;
+    public static float playerGravity = -20f;
     public static float playerJumpSpeed = 8;
     public static int ESM_INGAME = 0;
     public static int ESM_EXIT = 1;
@@ -744,7 +744,7 @@ public class FLSystem : MonoBehaviour
         else if (target.tag == "Football")
         {
             Rigidbody rigidbody = (Rigidbody) target.GetComponent(typeof(Rigidbody));
-            rigidbody.AddForce(GameplaySettings.GetGlobals().GetRigidbodyDamageForceFactor() * (damage * -1) * direction);
+            rigidbody.AddForce(GameplaySettings.GetGlobals().GetRigidbodyDamageForceFactor() * -damage * direction);
             Sounds.PlayClipAtPoint(target.transform.position, GameSounds.instance.bouncingBall);
         }
     }
