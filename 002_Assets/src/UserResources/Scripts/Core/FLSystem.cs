@@ -53,8 +53,8 @@ public class FLSystem : MonoBehaviour
     private GameMode gameMode = GameMode.WAVES;
     private ProtectMode protectMode = ProtectMode.CIVILIANS;
     private float protectModeCounter = 0;
-    public float[] lowbeeps = new float[] {(float) 60, (float) 50, (float) 40, (float) 30, (float) 20};
-    public float[] highbeeps = new float[] {(float) 15, (float) 10, (float) 9, (float) 8, (float) 7, (float) 6, (float) 5, (float) 4, (float) 3, (float) 2, (float) 1};
+    public float[] lowbeeps = new float[] {60, 50, 40, 30, 20};
+    public float[] highbeeps = new float[] {15, 10, 9, 8, 7, 6, 5, 4, 3, 2, 1};
     private int lowbeepIndex = 0;
     private int highbeepIndex = 0;
     public bool overrideAttackMode = false;
@@ -670,7 +670,7 @@ public class FLSystem : MonoBehaviour
             if (go)
             {
                 float dist = (go.transform.position - position).magnitude;
-                float factor = Mathf.Min((float) 1, dist / maxDistance);
+                float factor = Mathf.Min(1, dist / maxDistance);
                 if (go.tag == "Enemy")
                 {
                     EnemyScript enemy = (EnemyScript) go.GetComponent(typeof(EnemyScript));
@@ -756,7 +756,7 @@ public class FLSystem : MonoBehaviour
         {
             target.active = false;
             GameObject prefab = GetInstance().chickenExplodePrefab;
-            GameObject explosion = (GameObject) Instantiate(prefab, target.transform.position, Quaternion.AngleAxis((float) 0, Vector3.up));
+            GameObject explosion = (GameObject) Instantiate(prefab, target.transform.position, Quaternion.AngleAxis(0, Vector3.up));
             Destroy(explosion, 3);
             Destroy(target.transform.parent.parent.gameObject);
             if (stripAudio)
@@ -1047,7 +1047,7 @@ public class FLSystem : MonoBehaviour
 
     public void RepairTownHallDoor()
     {
-        townHallState = (int) Mathf.Max(townHallState - 1, 0);
+        townHallState = Mathf.Max(townHallState - 1, 0);
         FLHUD.GetInstance().SetEntranceState(townHallState);
         townhallDoorHP = GameplaySettings.GetGlobals().GetTownhallDoorMaxHitpoints();
         ChangeTownHallTexture();
@@ -1065,7 +1065,7 @@ public class FLSystem : MonoBehaviour
 
     private void ExplodeTownHallDoor()
     {
-        ReplaceTownHallDoor((int) (townHallState + 1));
+        ReplaceTownHallDoor(townHallState + 1);
         GameObject gObjPos = null;
         if (townhallDoorSwitcher)
         {
@@ -1105,7 +1105,7 @@ public class FLSystem : MonoBehaviour
             if (protectMode == ProtectMode.CIVILIANS)
             {
                 int kills = GameplaySettings.GetGlobals().GetExploderCivilianKills();
-                civiliansLeft = (float) Mathf.Max(civiliansLeft - kills, 0);
+                civiliansLeft = Mathf.Max(civiliansLeft - kills, 0);
                 hud.SetCiviliansLeft(civiliansLeft);
             }
         }
