@@ -90,9 +90,8 @@ public class FLSystem : MonoBehaviour
 
     public static void Bootstrap(GameObject prefab, GameInitializerScript initValues)
     {
-        GameObject go = (GameObject) Instantiate(prefab, Vector3.zero, Quaternion.identity);
-        FLSystem system = GetInstance();
-        system.Init(initValues);
+        Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GetInstance().Init(initValues);
     }
 
 
