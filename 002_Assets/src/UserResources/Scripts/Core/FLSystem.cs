@@ -234,18 +234,18 @@ public class FLSystem : MonoBehaviour
             Debug.Log("MuchAmmoMode is enabled");
         }
 
-        int cc = 0;
-        foreach (MeshRenderer go in FindObjectsOfType(typeof(MeshRenderer)))
+        int chickens = 0;
+        foreach (MeshRenderer meshRenderer in FindObjectsOfType(typeof(MeshRenderer)))
         {
-            if (go.gameObject.tag == "Chicken")
+            if (meshRenderer.gameObject.tag == "Chicken")
             {
-                cc++;
+                chickens++;
             }
         }
 
         if (Persistent.GetGameOptions().gameID != "GAME5")
         {
-            chickenCount = cc;
+            chickenCount = chickens;
         }
 
         Debug.Log("chicken count: " + chickenCount);
@@ -269,8 +269,8 @@ public class FLSystem : MonoBehaviour
     {
         GameObject go = Camera.main.gameObject;
         go.tag = "Untagged";
-        UnityEngine.Object instance = Instantiate(cameraPrefab, go.transform.position, go.transform.rotation);
-        instance.name = "GameCamera";
+        UnityEngine.Object gameCamera = Instantiate(cameraPrefab, go.transform.position, go.transform.rotation);
+        gameCamera.name = "GameCamera";
         Destroy(go);
     }
 
@@ -293,10 +293,10 @@ public class FLSystem : MonoBehaviour
             }
 
             InitTownhall(initValues.townhallConfig);
-            GameObject gameObject = GameObject.Find("/LevelData/TownHallDoor");
-            if (gameObject)
+            GameObject townHallDoor = GameObject.Find("/LevelData/TownHallDoor");
+            if (townHallDoor)
             {
-                townhallDoorSwitcher = (GameObjectSwitcher) gameObject.GetComponentInChildren(typeof(GameObjectSwitcher));
+                townhallDoorSwitcher = (GameObjectSwitcher) townHallDoor.GetComponentInChildren(typeof(GameObjectSwitcher));
             }
         }
 
@@ -589,7 +589,7 @@ public class FLSystem : MonoBehaviour
     }
 
 
-    public static void Log(string @string)
+    public static void Log(string message)
     {
         GameObject go = GameObject.Find("/DebugText");
         if (!go)
@@ -604,13 +604,13 @@ public class FLSystem : MonoBehaviour
             go.guiText.text = string.Empty;
         }
 
-        go.guiText.text += @string + "\n";
+        go.guiText.text += message + "\n";
     }
 
 
-    public void SpawnRocket(Vector3 position, Vector3 rotation)
+    public void SpawnRocket(Vector3 position, Vector3 direction)
     {
-        Quaternion q = Quaternion.LookRotation(rotation);
+        Quaternion q = Quaternion.LookRotation(direction);
         Instantiate(rocketPrefab, position, q);
     }
 
@@ -647,8 +647,8 @@ public class FLSystem : MonoBehaviour
 
     public void SpawnPlayerLevelUp()
     {
-        GameObject ga = (GameObject) Instantiate(playerLevelUp, player.transform.position, player.transform.rotation);
-        ga.transform.parent = player.transform;
+        GameObject levelUp = (GameObject) Instantiate(playerLevelUp, player.transform.position, player.transform.rotation);
+        levelUp.transform.parent = player.transform;
     }
 
 
@@ -774,13 +774,13 @@ public class FLSystem : MonoBehaviour
     }
 
 
-    public void HandleBulletImpact(Vector3 pointWS, Collider collider, Weapon bullet)
+    public void HandleBulletImpact(Vector3 pointWS, Collider collider, Weapon weapon)
     {
         EmitImpact(pointWS, collider.tag);
         if (collider.tag == "Enemy")
         {
             EnemyScript script = (EnemyScript) collider.gameObject.GetComponent(typeof(EnemyScript));
-            script.ApplyDamage(pointWS, bullet);
+            script.ApplyDamage(pointWS, weapon);
         }
         else if (collider.tag == "ChickenBoss")
         {
@@ -790,7 +790,7 @@ public class FLSystem : MonoBehaviour
                 throw new Exception("Couldn't find chickenBossScript!");
             }
 
-            script.ApplyDamage(collider, bullet);
+            script.ApplyDamage(collider, weapon);
         }
         else if (collider.tag == "ChickenEgg")
         {
@@ -805,7 +805,7 @@ public class FLSystem : MonoBehaviour
         else
         {
             Vector3 direction = (Camera.main.transform.position - pointWS).normalized;
-            HandleDamage(collider.gameObject, bullet.GetBulletDamage(), FLSystem.DMG_BULLET, direction);
+            HandleDamage(collider.gameObject, weapon.GetBulletDamage(), FLSystem.DMG_BULLET, direction);
         }
     }
 
@@ -1145,13 +1145,13 @@ public class FLSystem : MonoBehaviour
                         throw new Exception("Please add enough town hall damage textures!");
                     }
 
-                    Texture2D text = townhallDamageTextures[RuntimeServices.NormalizeArrayIndex(townhallDamageTextures, townHallState - 1)];
-                    if (!text)
+                    Texture2D texture = townhallDamageTextures[RuntimeServices.NormalizeArrayIndex(townhallDamageTextures, townHallState - 1)];
+                    if (!texture)
                     {
                         throw new Exception("Please add a damage texture for town hall state " + townHallState);
                     }
 
-                    mat.mainTexture = text;
+                    mat.mainTexture = texture;
                 }
             }
         }
